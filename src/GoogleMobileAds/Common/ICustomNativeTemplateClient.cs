@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+namespace GoogleMobileAds.Common
+{
+    /// <summary>
+    /// Assets are read by key: images as raw bytes, text as strings.
+    /// </summary>
+    public interface ICustomNativeTemplateClient
+    {
+        string GetTemplateId();
+        byte[] GetImageByteArray(string key);
+        List<string> GetAvailableAssetNames();
+        string GetText(string key);
+        void PerformClick(string assetName);
+        void RecordImpression();
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+namespace GooglePlayGames
+{
+	/// <summary>
+	/// Reports progress for id. The callback receives a bool result.
+	/// </summary>
+	internal delegate void ReportProgress(string id, double progress, Action<bool> callback);
+}
