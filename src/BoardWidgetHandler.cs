@@ -26,7 +26,7 @@ public class BoardWidgetHandler : MonoBehaviour, IWidget {
 		
 		// Only cube mode flips, with a small outline offset up or down; square and hexa overwrite
 		// the fill, so isUp and isEdit have no effect there.
-		if(GameMode.gameMode == GameType.CUBE)
+		if(GameMode.gameMode == GameType.TRIANGLE)
 		{
 			if(isUp)
 			{

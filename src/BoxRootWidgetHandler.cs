@@ -83,7 +83,7 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 			boxWidgets[count].transform.localScale		= Vector3.one * BlocksCoordinate.coordinate.coordinate.size;
 			// Only MAIN boxes carry the "_box" tag; untagged boxes have their collider shrunk to
 			// zero in BoxWidgetHandler.DoDataExchange.
-			boxWidgets[count].tag						= blockType == BlockType.MAIN ? "_box" : "Untagged";
+			boxWidgets[count].tag						= blockType == BlockType.NORMAL ? "_box" : "Untagged";
 
 			boxWidgets[count].SetData (colorIndex, isPuzzle, blockType);
 			
@@ -195,7 +195,7 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 
 				List<Point> neighborPoints = new List<Point>();
 
-				if (GameMode.gameMode == GameType.BASIC)
+				if (GameMode.gameMode == GameType.TRIANGLE)
 				{
 					neighborPoints = GetNeighborPoints(point);
 				}
@@ -348,7 +348,7 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 
 			if(i == 0 && boardInfos[index].isUp != boxWidgets[0].isUp)
 			{
-				if(GameMode.gameMode == GameType.BASIC)
+				if(GameMode.gameMode == GameType.TRIANGLE)
 				{
 					return false;
 				}

@@ -122,7 +122,7 @@ public class BoxWidgetHandler : MonoBehaviour, IWidget
 		isUp								= _isUp;
 		blockType							= _blockType;
 	
-		if(GameMode.gameMode == GameType.BASIC)
+		if(GameMode.gameMode == GameType.TRIANGLE)
 		{
 			sprite.spriteName					= isUp ? BlockName[index] : string.Format ("{0}_flip", BlockName[index]);
 		}
@@ -135,7 +135,7 @@ public class BoxWidgetHandler : MonoBehaviour, IWidget
 			sprite.spriteName					= HexaBlockName[index];
 		}
 
-		if (blockType == BlockType.MAIN)
+		if (blockType == BlockType.NORMAL)
 		{
 			if (subBoxWidget != null)
 			{
@@ -162,7 +162,7 @@ public class BoxWidgetHandler : MonoBehaviour, IWidget
 		// INIT boxes override the colour sprite with a blank cell sprite.
 		if (blockType == BlockType.INIT)
 		{
-			if(GameMode.gameMode == GameType.BASIC)
+			if(GameMode.gameMode == GameType.TRIANGLE)
 			{
 				sprite.spriteName = isUp ? "block_blank" : "block_blank_flip";
 			}
@@ -195,7 +195,7 @@ public class BoxWidgetHandler : MonoBehaviour, IWidget
 	/// </summary>
 	public void SetOutline (bool isSet)
 	{
-		if (blockType != BlockType.MAIN)
+		if (blockType != BlockType.NORMAL)
 			return;
 		
 		subBoxWidget.SetOutline (isSet);
@@ -203,7 +203,7 @@ public class BoxWidgetHandler : MonoBehaviour, IWidget
 	
 	public void ClearAnimation ()
 	{
-		if (blockType != BlockType.MAIN)
+		if (blockType != BlockType.NORMAL)
 			return;
 		
 		subBoxWidget.ClearAnimation ();

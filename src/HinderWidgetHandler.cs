@@ -14,7 +14,7 @@ public class HinderWidgetHandler : MonoBehaviour
 	{
 		isUp			= _isUp;
 
-		if(GameMode.gameMode == GameType.BASIC)
+		if(GameMode.gameMode == GameType.TRIANGLE)
 		{
 			sprite.spriteName		= isUp ? "block_locked" : "block_locked_flip";
 		}

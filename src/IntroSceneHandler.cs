@@ -3,7 +3,7 @@ using PriveLio.Type;
 using PriveLio.Util;
 using UnityEngine;
 using PriveLio.RectMap;
-using PriveLio.Context;
+using static PriveLio.Context;
 
 using Data;
 

@@ -214,7 +214,7 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IScrollLevel, IHan
         
         Scene.QueuePopup("HavingFunPopup", null, delegate(object rateType)
         {
-            if ((RateType)rateType == RateType.SURE)
+            if ((RateType)rateType == RateType.LOVE)
             {
                 Scene.QueuePopup("RatePopup", null, delegate(object close)
                 {

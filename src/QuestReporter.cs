@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
 
-using PriveLio.Context;
-using PriveLio.Context.Interface;
+using static PriveLio.Context;
 using Data;
 using IAP;
 

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using PriveLio.Context;
+using static PriveLio.Context;
 
 /// <summary>
 /// Limits rewarded videos per scene per calendar day. The count and day are kept in PlayerPrefs
@@ -20,7 +20,7 @@ public static class RewardAd
 
 		if(!AdManager.IsPossibleToShowVideo())
 		{
-			DWATT.DWATTHelper.logEvent("VideoAds", sceneName, "RequestFail");
+			DWATTHelper.logEvent("VideoAds", sceneName, "RequestFail");
 			return false;
 		}
 
@@ -61,11 +61,11 @@ public static class RewardAd
 
 		if(result == true)
 		{
-			DWATT.DWATTHelper.logEvent("VideoAds", sceneName, "Show");
+			DWATTHelper.logEvent("VideoAds", sceneName, "Show");
 		}
 		else
 		{
-			DWATT.DWATTHelper.logEvent("VideoAds", sceneName, "Hide");
+			DWATTHelper.logEvent("VideoAds", sceneName, "Hide");
 		}
 		
 		return result;
@@ -90,18 +90,18 @@ public static class RewardAd
 			if(callback != null) callback(false);
 			return;
 		}
-		DWATT.DWATTHelper.logEvent("VideoAds", sceneName, "Click");
+		DWATTHelper.logEvent("VideoAds", sceneName, "Click");
 		PriveLio.Context.AdManager.ShowVideo("rvzone", (result)=>{
 			Debug.Log("ShowVideo Callback : " + result );
 			if(result == true)
 			{
-				DWATT.DWATTHelper.logEvent("VideoAds", sceneName, "Recive");
+				DWATTHelper.logEvent("VideoAds", sceneName, "Recive");
 				SetRewardCount(sceneName);
 				if(callback != null) callback(true);
 			}
 			else
 			{
-				DWATT.DWATTHelper.logEvent("VideoAds", sceneName, "Fail");
+				DWATTHelper.logEvent("VideoAds", sceneName, "Fail");
 				if(callback != null) callback(false);
 			}
 		});

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PriveLio.Context;
+using static PriveLio.Context;
 
 /// <summary>
 /// Square grid centred on the world origin. Cell (0,0) is the bottom-left, and cells are size apart

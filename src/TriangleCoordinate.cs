@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using PriveLio.Context;
+using static PriveLio.Context;
 
 /// <summary>
 /// Triangle grid laid out like the square one. Neighbours are half a size apart horizontally, and
