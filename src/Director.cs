@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using PriveLio;
-using PriveLio.Promotion;
 
 /// <summary>
 /// Singleton boot object; Awake bails out after base.Awake when this instance is not the valid one,
@@ -177,13 +176,13 @@ public class Director : SingletonMonoBehaviour<Director> {
         domain.UnhandledException += new UnhandledExceptionEventHandler(UnhandledExceptionEventHandler);
     }
     /// <summary>
-    /// log stays empty, so this returns before logging anything.
+    /// Logs the unhandled exception as an error: its type, message and stack trace.
     /// </summary>
     public void UnhandledExceptionEventHandler(System.Object sender, UnhandledExceptionEventArgs args)
     {
         object e = args.ExceptionObject;
         Type type = e.GetType();
-        string log = string.Empty;
+        string log = e.ToString();
         if (string.IsNullOrEmpty(log))
             return;
         PriveLio.Diagnostics.Debugger.LogError(log);

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using PriveLio.Extensions;
-using PathologicalGames;
 
 
 /// <summary>

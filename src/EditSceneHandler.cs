@@ -1,13 +1,8 @@
 using System.IO;
-using PriveLio.Type;
-using PriveLio.Util;
 using Data;
 using System.Xml.Serialization;
-using JsonFx.Serialization;
-using JsonFx.Serialization.Resolvers;
 using JsonFx.Json;
 using UnityEngine;
-using PriveLio.RectMap;
 
 
 public class EditSceneHandler : MonoBehaviour, IGameScene {
@@ -172,7 +167,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene {
 
 		InitMapInfo ();
 
-		puzzleCtrl.LoadLevel(level, false, false, level.isRotate);
+		puzzleCtrl.LoadLevel(level, false, level.isRotate);
 		title.text = "Level - " + (level.num + 1);
 		title.Commit ();
 

@@ -1,8 +1,5 @@
 using System;
-using PriveLio.Type;
-using PriveLio.Util;
 using UnityEngine;
-using PriveLio.RectMap;
 using static PriveLio.Context;
 
 using Data;

@@ -3,7 +3,6 @@ using UnityEngine;
 using PriveLio;
 using PriveLio.Diagnostics;
 
-using BlockTrianglePuzzle;
 
 /// <summary>
 /// 메인페이지에 Scene을 담당하는 핸들러. ScrollablePage 을 참고하여 Level Widget에 데이터를 설정하고, 이벤트헨들러를 사용해서 메세지를 주고 받습니다.

@@ -30,7 +30,7 @@ public static class OverlayQue
 		overlayInfos = new List<OverlayIInfo> ();
 	}
 
-	public static void Add (string overlayName, object param = null)
+	public static void Add (string overlayName, params object[] param)
 	{
 		overlayInfos.Add (new OverlayIInfo (overlayName, param));
 	}

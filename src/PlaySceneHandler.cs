@@ -41,6 +41,9 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
     private int resetCount;
 
+    // Time.time when the level was last loaded; its clear keeps the best play time from it.
+    private float loadTime;
+
     /// <summary>
     /// This is static so a stage left open survives this handler being disabled or recreated.
     /// DwattStart closes such a stage as a failure before a new one begins.
@@ -152,6 +155,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     {
         // The counter is reset whenever a level is loaded or reloaded.
         resetCount = 0;
+        loadTime = Time.time;
 
         int countByOnePage = 20;
         // 20 levels fit on one page. For example, level index 45 is on page 2.
@@ -333,6 +337,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             {
                 DataContainer<Data.Root>.Data.currentLevel.record.moveCount = moveCount;
             }        
+            // The play time record likewise keeps the shortest time, in seconds from load to clear.
+            DataContainer<Data.Root>.Data.currentLevel.record.playTime = Mathf.Min(DataContainer<Data.Root>.Data.currentLevel.record.playTime, Time.time - loadTime);
 
             // The next level is unlocked only when one exists, which keeps the index inside
             // levels.
@@ -484,6 +490,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
         if (moveCount != 0 && moveCount % (DataContainer<Data.Root>.Data.currentLevel.blockcount * 4) == 0)
         {
+            HintTongTong();
         }
     }
 

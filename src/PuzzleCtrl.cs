@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using PriveLio.Diagnostics;
-using PriveLio.Resource;
 using Holoville.HOTween;
 
 using Point = blocktrianglepuzzletangram.Point;
@@ -459,13 +458,14 @@ public class PuzzleCtrl : MonoBehaviour
         {
             int index = currentlevel.index[i];
             
-            // In rotate mode these assignments are cleared straight away, so no piece remains
-            // selected after packing.
+            // In rotate mode each piece is turned by its rotateIndex entry, then the assignments
+            // are cleared, so no piece remains selected after packing.
             if ( isRotateMode )
             {
                 currentRoot = boxRootWidgets[index];
                 currentShadowRoot = boxShadowRootWidgets[index];
                 currentInitRoot = boxInitRootWidgets[index];
+                Rotate(currentlevel.rotateIndex[index], true);
 
                 currentRoot = null;
                 currentShadowRoot = null;

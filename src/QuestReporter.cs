@@ -3,7 +3,6 @@ using UnityEngine;
 
 using static PriveLio.Context;
 using Data;
-using IAP;
 
 /// <summary>
 /// Marks quests cleared from game events. Each reporter skips quests whose updateNumber is newer

@@ -3,7 +3,6 @@ using Holoville.HOTween;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DataBuilder;
 
 
 /// <summary>

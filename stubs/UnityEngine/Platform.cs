@@ -1,0 +1,270 @@
+// Stand-in for the engine's platform services: simulated Time, host-fed Input, Screen, Application, PlayerPrefs (a file), Debug, Handheld, GUI and the inspector attributes.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    // A simulated clock: it moves only when the host steps a frame (1/60 s).
+    public static class Time
+    {
+        internal static double scaled, unscaled;
+        static float dt, udt, scale = 1f;
+        static int frames;
+        internal static void ResetStandIn() { scaled = unscaled = 0; dt = udt = 0; scale = 1f; frames = 0; }
+        internal static void Advance()
+        {
+            frames++;
+            udt = 1f / 60f;
+            unscaled = frames / 60.0;
+            dt = udt * scale;
+            scaled += scale / 60.0;
+        }
+        public static float time { get { return (float)scaled; } }
+        public static float deltaTime { get { return dt; } }
+        public static float realtimeSinceStartup { get { return (float)unscaled; } }
+        public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
+        public static int frameCount { get { return frames; } }
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId, tapCount;
+        public Vector2 position, deltaPosition;
+        public float deltaTime;
+        public TouchPhase phase;
+    }
+
+    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6 }
+
+    // Fed by the host between frames; presses and releases count for the next frame.
+    public static class Input
+    {
+        static Vector3 pos, lastPos;
+        static bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+        static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        static bool multi = true;
+
+        internal static void ResetStandIn()
+        {
+            pos = lastPos = Vector3.zero;
+            held = new bool[3]; down = new bool[3]; up = new bool[3];
+            keys.Clear(); keysDown.Clear(); keysUp.Clear();
+            multi = true;
+        }
+
+        internal static void EndFrame()
+        {
+            down = new bool[3]; up = new bool[3];
+            keysDown.Clear(); keysUp.Clear();
+            lastPos = pos;
+        }
+
+        public static void SetPointer(Vector3 screenPos, bool held) { pos = screenPos; SetButton(0, held); }
+        public static void SetButton(int button, bool h)
+        {
+            if (button < 0 || button > 2) return;
+            if (h && !held[button]) down[button] = true;
+            if (!h && held[button]) up[button] = true;
+            held[button] = h;
+        }
+        public static void SetKey(KeyCode key, bool h)
+        {
+            if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2) { SetButton(key - KeyCode.Mouse0, h); return; }
+            if (h && keys.Add(key)) keysDown.Add(key);
+            if (!h && keys.Remove(key)) keysUp.Add(key);
+        }
+
+        public static Vector3 mousePosition { get { return pos; } }
+        public static bool multiTouchEnabled { get { return multi; } set { multi = value; } }
+        public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && held[button]; }
+        public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && down[button]; }
+        public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && up[button]; }
+        static int Mouse(KeyCode k) { return k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2 ? k - KeyCode.Mouse0 : -1; }
+        public static bool GetKey(KeyCode k) { int b = Mouse(k); return b >= 0 ? held[b] : keys.Contains(k); }
+        public static bool GetKeyDown(KeyCode k) { int b = Mouse(k); return b >= 0 ? down[b] : keysDown.Contains(k); }
+        public static bool GetKeyUp(KeyCode k) { int b = Mouse(k); return b >= 0 ? up[b] : keysUp.Contains(k); }
+
+        // Touch 0 is the pointer while a button is held (and in the frame it is let go).
+        public static int touchCount { get { return held[0] || held[1] || held[2] || up[0] || up[1] || up[2] ? 1 : 0; } }
+        public static Touch GetTouch(int index)
+        {
+            if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
+            Touch t = new Touch { position = pos, deltaPosition = pos - lastPos, deltaTime = Time.deltaTime, tapCount = 1 };
+            bool any = held[0] || held[1] || held[2];
+            t.phase = down[0] || down[1] || down[2] ? TouchPhase.Began : !any ? TouchPhase.Ended
+                : t.deltaPosition.sqrMagnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary;
+            return t;
+        }
+    }
+
+    public static class Screen
+    {
+        static int w = 720, h = 1280;
+        static bool full = true;
+        internal static void ResetStandIn() { w = 720; h = 1280; full = true; }
+        public static int width { get { return w; } }
+        public static int height { get { return h; } }
+        public static bool fullScreen { get { return full; } set { full = value; } }
+    }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian,
+        Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish,
+        Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hugarian = Hungarian
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal float prog;
+        internal bool done;
+        public float progress { get { return prog; } }
+        public bool isDone { get { return done; } }
+        public bool allowSceneActivation = true;
+        public int priority;
+    }
+
+    public static class Application
+    {
+        const string Langs = "af:Afrikaans ar:Arabic eu:Basque be:Belarusian bg:Bulgarian ca:Catalan cs:Czech da:Danish nl:Dutch en:English "
+            + "et:Estonian fo:Faroese fi:Finnish fr:French de:German el:Greek he:Hebrew hu:Hungarian is:Icelandic id:Indonesian "
+            + "it:Italian ja:Japanese ko:Korean lv:Latvian lt:Lithuanian nb:Norwegian nn:Norwegian no:Norwegian pl:Polish "
+            + "pt:Portuguese ro:Romanian ru:Russian sr:SerboCroatian hr:SerboCroatian sk:Slovak sl:Slovenian es:Spanish "
+            + "sv:Swedish th:Thai tr:Turkish uk:Ukrainian vi:Vietnamese";
+        static int frameRate = -1;
+        public static string loadedLevelName = "";
+        internal static void ResetStandIn() { loadedLevelName = ""; frameRate = -1; }
+
+        public static bool isEditor { get { return false; } }
+        public static int targetFrameRate { get { return frameRate; } set { frameRate = value; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                CultureInfo c = CultureInfo.CurrentCulture;
+                string iso = c.TwoLetterISOLanguageName;
+                if (iso == "zh") return c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+                foreach (string pair in Langs.Split(' '))
+                    if (pair.StartsWith(iso + ":")) return (SystemLanguage)Enum.Parse(typeof(SystemLanguage), pair.Substring(iso.Length + 1));
+                return SystemLanguage.Unknown;
+            }
+        }
+
+        // Loads at the start of the next frame.
+        public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
+        // Progress climbs over a few frames, reaches 1, and the scene loads on the frame after.
+        public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, true); }
+        public static void Quit() { Host.Quit(); }
+        public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
+    }
+
+    // Kept in a file in $GAME_SAVE_DIR (default ./save), written on every change, read again after a reset.
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, string[]> d;
+        internal static void ResetStandIn() { d = null; }
+        internal static string Folder
+        {
+            get
+            {
+                string dir = Environment.GetEnvironmentVariable("GAME_SAVE_DIR");
+                return string.IsNullOrEmpty(dir) ? Path.Combine(Directory.GetCurrentDirectory(), "save") : dir;
+            }
+        }
+        static string FilePath { get { return Path.Combine(Folder, "PlayerPrefs.json"); } }
+
+        static Dictionary<string, string[]> D
+        {
+            get
+            {
+                if (d != null) return d;
+                try { d = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)) : null; }
+                catch (Exception e) { Debug.LogWarning("PlayerPrefs: unreadable " + FilePath + ": " + e.Message); }
+                if (d == null) d = new Dictionary<string, string[]>();
+                return d;
+            }
+        }
+
+        static void Write()
+        {
+            Directory.CreateDirectory(Folder);
+            string tmp = FilePath + ".tmp";
+            File.WriteAllText(tmp, JsonSerializer.Serialize(D));
+            File.Move(tmp, FilePath, true);
+        }
+
+        static void Set(string key, string type, string value)
+        {
+            string[] old;
+            if (D.TryGetValue(key, out old) && old[0] == type && old[1] == value) return;
+            D[key] = new[] { type, value };
+            Write();
+        }
+        static string Get(string key, string type)
+        {
+            string[] v;
+            return D.TryGetValue(key, out v) && v[0] == type ? v[1] : null;
+        }
+
+        public static void SetInt(string key, int value) { Set(key, "i", value.ToString(CultureInfo.InvariantCulture)); }
+        public static void SetFloat(string key, float value) { Set(key, "f", value.ToString("R", CultureInfo.InvariantCulture)); }
+        public static void SetString(string key, string value) { Set(key, "s", value ?? ""); }
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { string v = Get(key, "i"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { string v = Get(key, "f"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { return Get(key, "s") ?? defaultValue; }
+        public static bool HasKey(string key) { return D.ContainsKey(key); }
+        public static void DeleteKey(string key) { if (D.Remove(key)) Write(); }
+        public static void DeleteAll() { D.Clear(); Write(); }
+        public static void Save() { Write(); }
+    }
+
+    public static class Debug
+    {
+        static string S(object m) { return m == null ? "Null" : m.ToString(); }
+        public static void Log(object message) { Console.Out.WriteLine(S(message)); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + S(message)); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Console.Error.WriteLine("Error: " + S(message)); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception exception) { Host.Errors.Add(exception); Console.Error.WriteLine("Exception: " + exception); }
+        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + S(message)); }
+    }
+
+    public static class Handheld
+    {
+        public static void StartActivityIndicator() { }
+        public static void StopActivityIndicator() { }
+    }
+
+    public static class GUI
+    {
+        public static void Label(Rect position, string text) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class SpaceAttribute : Attribute { public float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+    }
+}
