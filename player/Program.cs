@@ -7,7 +7,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -19,14 +19,18 @@ static class Program
 		Look();
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
-		{
-			string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0].StartsWith("#")) continue;
-			Console.WriteLine("> " + line.Trim());
-			try { Command(w); }
-			catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
-			Host.Step(5);
-		}
+			Execute(line);
+	}
+
+	/// <summary>Runs one command line, then a few frames so the game reacts.</summary>
+	public static void Execute(string line)
+	{
+		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		Console.WriteLine("> " + line.Trim());
+		try { Command(w); }
+		catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
+		Host.Step(5);
 	}
 
 	static void Command(string[] w)

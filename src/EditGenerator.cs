@@ -317,27 +317,42 @@ public class EditGenerator
 				otherLow += (q.Count + max - 1) / max;
 				otherHigh += q.Count / min;
 			}
-			int k = random.Next(Mathf.Max((s + max - 1) / max, count - p - otherHigh), Mathf.Min(s / min, count - p - otherLow) + 1);
-			int size = random.Next(Mathf.Max(min, s - (k - 1) * max), Mathf.Min(max, s - (k - 1) * min) + 1);
 
-			List<int> piece = new List<int>();
-			piece.Add(LeastFree(b, owner, part, 1f));
-			owner[piece[0]] = p;
-			while (piece.Count < size)
+			// A piece that leaves tiles no pieces can fill is taken back and grown again.
+			List<int> piece = null;
+			for (int t = 0; t < 20 && piece == null; t++)
 			{
-				List<int> edge = new List<int>();
+				int k = random.Next(Mathf.Max((s + max - 1) / max, count - p - otherHigh), Mathf.Min(s / min, count - p - otherLow) + 1);
+				piece = Grow(b, owner, part, p, random.Next(Mathf.Max(min, s - (k - 1) * max), Mathf.Min(max, s - (k - 1) * min) + 1));
+				if (piece.Count >= min && Fits(Parts(b, owner), count - p - 1, min, max)) continue;
 				foreach (int c in piece)
-					foreach (int nb in Neighbors(b, c))
-						if (owner[nb] == -1 && !edge.Contains(nb)) edge.Add(nb);
-				if (edge.Count == 0) return null;
-				int next = LeastFree(b, owner, edge, 0.6f);
-				owner[next] = p;
-				piece.Add(next);
+					owner[c] = -1;
+				piece = null;
 			}
+			if (piece == null) return null;
 			pieces.Add(piece);
 		}
 		if (Parts(b, owner).Count > 0 || MostOfOneShape(pieces, b.width, b.isReverse) > overlap) return null;
 		return pieces;
+	}
+
+	List<int> Grow(Board b, int[] owner, List<int> part, int p, int size)
+	{
+		List<int> piece = new List<int>();
+		piece.Add(LeastFree(b, owner, part, 1f));
+		owner[piece[0]] = p;
+		while (piece.Count < size)
+		{
+			List<int> edge = new List<int>();
+			foreach (int c in piece)
+				foreach (int nb in Neighbors(b, c))
+					if (owner[nb] == -1 && !edge.Contains(nb)) edge.Add(nb);
+			if (edge.Count == 0) break;
+			int next = LeastFree(b, owner, edge, 0.6f);
+			owner[next] = p;
+			piece.Add(next);
+		}
+		return piece;
 	}
 
 	/// <summary>

@@ -181,7 +181,12 @@ namespace UnityEngine
         static object MakeObject(Type ft, string name, Component owner, bool element)
         {
             GameObject g;
-            if (ft == typeof(GameObject)) return Child(owner.gameObject, name, true);
+            if (ft == typeof(GameObject))
+            {
+                g = Child(owner.gameObject, name, true);
+                if (g != null && Layout.Inactive(owner.GetType(), name)) g.SetActive(false);
+                return g;
+            }
             if (ft == typeof(Transform)) { g = Child(owner.gameObject, name, true); return g == null ? null : g.transform; }
             if (typeof(Component).IsAssignableFrom(ft))
             {
@@ -246,6 +251,8 @@ namespace UnityEngine
 
         public static int ArrayLength(Type owner, string field) { return Lookup("arrays", owner, field); }
         public static int PageSlots(Type owner, string field) { return Lookup("pages", owner, field); }
+        // A plain object field that the prefab holds switched off ("inactive" section).
+        public static bool Inactive(Type owner, string field) { return Lookup("inactive", owner, field) != 0; }
 
         public static IEnumerable<string> SceneNames()
         {
