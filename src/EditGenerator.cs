@@ -14,9 +14,7 @@ public class EditGenerator
 
 	System.Random random;
 
-	/// <summary>
-	/// The board being cut: tile flags per cell, obstacle cells and the triangle parity flip.
-	/// </summary>
+	// The board being cut: tile flags per cell, obstacle cells and the triangle parity flip.
 	class Board
 	{
 		public int width;
@@ -28,9 +26,7 @@ public class EditGenerator
 
 	public EditGenerator() : this(System.Environment.TickCount) { }
 
-	/// <summary>
-	/// A fixed seed makes the same calls give the same levels.
-	/// </summary>
+	// A fixed seed makes the same calls give the same levels.
 	public EditGenerator(int seed)
 	{
 		random = new System.Random(seed);
@@ -186,9 +182,7 @@ public class EditGenerator
 
 	#region Boards
 
-	/// <summary>
-	/// EditDrawCtrl.GetBoard's grid, board[x][y]: 0 tile, -2 obstacle, -1 empty.
-	/// </summary>
+	// EditDrawCtrl.GetBoard's grid, board[x][y]: 0 tile, -2 obstacle, -1 empty.
 	Board FromDrawing(int[][] board, bool isReverse)
 	{
 		Board b = Rectangle(board.Length, board[0].Length, isReverse);
@@ -355,9 +349,7 @@ public class EditGenerator
 		return piece;
 	}
 
-	/// <summary>
-	/// With the given chance the candidate with the fewest free neighbours, else any candidate.
-	/// </summary>
+	// With the given chance the candidate with the fewest free neighbours, else any candidate.
 	int LeastFree(Board b, int[] owner, List<int> cells, float chance)
 	{
 		if (random.NextDouble() >= chance) return cells[random.Next(cells.Count)];
@@ -376,9 +368,7 @@ public class EditGenerator
 		return best;
 	}
 
-	/// <summary>
-	/// The connected groups of free tiles.
-	/// </summary>
+	// The connected groups of free tiles.
 	List<List<int>> Parts(Board b, int[] owner)
 	{
 		List<List<int>> parts = new List<List<int>>();
@@ -494,9 +484,7 @@ public class EditGenerator
 		return most;
 	}
 
-	/// <summary>
-	/// The first count pieces of a level as sorted cell lists.
-	/// </summary>
+	// The first count pieces of a level as sorted cell lists.
 	List<List<int>> Pieces(Data.Level level, int count)
 	{
 		List<List<int>> pieces = new List<List<int>>();
@@ -525,9 +513,7 @@ public class EditGenerator
 
 	#region Package
 
-	/// <summary>
-	/// Swaps two levels (0-based).
-	/// </summary>
+	// Swaps two levels (0-based).
 	public void ChangeLevel(string package, int index1, int index2)
 	{
 		List<Data.Level> levels = Load(package);
