@@ -37,7 +37,7 @@ public static class Program
 	{
 		switch (w[0])
 		{
-		case "call": Call(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+		case "call": Call(w[1], w[2], w.Skip(3).ToArray()); break;
 		case "set":
 			Component c = Handler(w[1]);
 			FieldInfo f = c == null ? null : Field(c.GetType(), w[2]);
@@ -83,17 +83,18 @@ public static class Program
 		return null;
 	}
 
-	static MethodInfo Method(System.Type t, string name)
+	static MethodInfo Method(System.Type t, string name, int count)
 	{
 		for (; t != null; t = t.BaseType)
 		{
-			MethodInfo m = t.GetMethods(All | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
+			MethodInfo m = t.GetMethods(All | BindingFlags.DeclaredOnly).Where(x => x.Name == name && x.GetParameters().Length <= Math.Max(1, count))
+				.OrderBy(x => Math.Abs(x.GetParameters().Length - count)).FirstOrDefault();
 			if (m != null) return m;
 		}
 		return null;
 	}
 
-	static void Call(string target, string method, string arg)
+	static void Call(string target, string method, string[] arg)
 	{
 		Component handler = Handler(target);
 		List<Component> targets = new List<Component>();
@@ -107,23 +108,21 @@ public static class Program
 		bool called = false;
 		foreach (Component c in targets)
 		{
-			MethodInfo m = Method(c.GetType(), method);
+			MethodInfo m = Method(c.GetType(), method, arg.Length);
 			if (m == null) continue;
 			ParameterInfo[] ps = m.GetParameters();
 			object[] args = new object[ps.Length];
-			if (ps.Length == 1)
+			for (int i = 0; i < ps.Length; i++)
 			{
-				if (ps[0].ParameterType == typeof(tk2dUIItem))
+				string a = i < arg.Length ? arg[i] : null;
+				if (ps[i].ParameterType == typeof(tk2dUIItem))
 				{
 					GameObject owner = c.gameObject;
-					if (arg != null)
-					{
-						Transform child = FindChild(c.transform, arg);
-						if (child != null) owner = child.gameObject;
-					}
-					args[0] = owner.GetComponent<tk2dUIItem>() ?? owner.AddComponent<tk2dUIItem>();
+					Transform child = a == null ? null : FindChild(c.transform, a);
+					if (child != null) owner = child.gameObject;
+					args[i] = owner.GetComponent<tk2dUIItem>() ?? owner.AddComponent<tk2dUIItem>();
 				}
-				else args[0] = Convert(arg, ps[0].ParameterType);
+				else args[i] = Convert(a, ps[i].ParameterType);
 			}
 			m.Invoke(c, args);
 			called = true;
