@@ -28,6 +28,8 @@ public static partial class Game
 		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
 		GameMode.gameMode = GameType.TRIANGLE;
 		GameMode.isDaily = false;
+		OverlayQue.ResetOverlays();
+		OverlayQue.isOpenedOverlay = false;
 		BlocksCoordinate.coordinate = new BlockTriangleCoordinate();
 		Host.Boot();
 		Host.Run(3f);
@@ -63,7 +65,7 @@ public static partial class Game
 		while (PopupName != null)
 		{
 			Do("key escape");
-			Wait(1.5f);
+			Wait(3f);
 		}
 	}
 
