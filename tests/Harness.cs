@@ -30,6 +30,7 @@ public static partial class Game
 		GameMode.isDaily = false;
 		OverlayQue.ResetOverlays();
 		OverlayQue.isOpenedOverlay = false;
+		Director.isShowReviewPopup = false;
 		BlocksCoordinate.coordinate = new BlockTriangleCoordinate();
 		Host.Boot();
 		Host.Run(3f);
@@ -62,7 +63,7 @@ public static partial class Game
 		Boot();
 		Do("call TutorialPopupHandler OnClickSkip");
 		Wait(2f);
-		while (PopupName != null)
+		for (int i = 0; i < 5 && PopupName != null; i++)
 		{
 			Do("key escape");
 			Wait(3f);
