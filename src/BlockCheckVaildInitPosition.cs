@@ -94,6 +94,13 @@ public class CheckVaildInitPosition
 		int startGap_x = currentRootPoint.x - points[ 0 ].x;
 		int startGap_y = currentRootPoint.y - points[ 0 ].y;
 
+		// On hex offset columns, an odd column shift moves the cells whose column parity differs
+		// from the root's by one row, as BoxRootWidgetHandler.GetItemIndex does.
+		if( GameMode.gameMode == GameType.HEXA && startGap_x % 2 != 0 && points[ index ].x % 2 != points[ 0 ].x % 2 )
+		{
+			startGap_y += ( points[ 0 ].x % 2 == 0 ) ? 1 : -1;
+		}
+
         gapPoint = new Point(points[index].x + startGap_x, points[index].y + startGap_y);
 		
 		Point point = new Point( gapPoint.x, gapPoint.y);
@@ -194,16 +201,9 @@ public class CheckVaildInitPosition
         points.Add(new Point(point.x + 1, point.y - 1));
         points.Add(new Point(point.x + 1, point.y + 1));
 
-		bool isCheck = false;
-        
-		if( isReverse )
-		{
-			isCheck = ( point.x + point.y ) % 2 == 0 ? false : true;
-		}
-		else
-		{
-			isCheck = ( point.x + point.y ) % 2 == 0 ? true : false;
-		}        	
+		// point is a tray point, where an even x+y points up whatever the level's isReverse (the
+		// root was matched to it), as in BoxRootWidgetHandler.GetNeighborPoints.
+		bool isCheck = ( point.x + point.y ) % 2 == 0 ? true : false;
 
         if ( isCheck )
         {

@@ -465,6 +465,9 @@ public class PuzzleCtrl : MonoBehaviour
                 currentRoot = boxRootWidgets[index];
                 currentShadowRoot = boxShadowRootWidgets[index];
                 currentInitRoot = boxInitRootWidgets[index];
+                // Turned on the tray grid, so that its cells snap back onto tray slots.
+                currentShadowRoot.transform.position = initPoint.transform.TransformPoint(BlocksCoordinate.coordinate.initCoordinate.PuzzleToWorld(0, 0));
+                currentInitRoot.transform.position = currentShadowRoot.transform.position;
                 Rotate(currentlevel.rotateIndex[index], true);
 
                 currentRoot = null;
@@ -1095,51 +1098,57 @@ public class PuzzleCtrl : MonoBehaviour
         currentRoot.transform.parent = this.transform;
         currentShadowRoot.transform.parent = this.transform;
         currentInitRoot.transform.parent = this.transform;
-        // Cells are detached, the root's rotation is zeroed, and the cells are reattached with
-        // zero local rotation. This bakes the 60 degree turn into cell positions, leaving the root
+        // Cells are detached under initPoint, in whose frame the tray grid lies, and each is snapped
+        // to the nearest tray slot by a round trip through puzzle coordinates. The root's rotation
+        // is zeroed, the root is put back on its first cell, and the cells are reattached with zero
+        // local rotation. This bakes the 60 degree turn into cell positions, leaving the root
         // unrotated.
         foreach (BoxWidgetHandler bwh in currentRoot.boxWidgets)
         {
-            bwh.transform.parent = this.transform;
+            bwh.transform.parent = initPoint.transform;
+            Point p = BlocksCoordinate.coordinate.initCoordinate.WorldToPuzzle(bwh.transform.localPosition);
+            Vector3 pos = BlocksCoordinate.coordinate.initCoordinate.PuzzleToWorld(p.x, p.y);
+            pos.z = bwh.transform.localPosition.z;
+            bwh.transform.localPosition = pos;
         }
         currentRoot.transform.localEulerAngles = Vector3.zero;
+        currentRoot.transform.position = new Vector3(currentRoot.boxWidgets[0].transform.position.x, currentRoot.boxWidgets[0].transform.position.y, currentRoot.transform.position.z);
         foreach (BoxWidgetHandler bwh in currentRoot.boxWidgets)
         {
             bwh.transform.parent = currentRoot.transform;
             bwh.transform.localEulerAngles = Vector3.zero;
-            // A round trip through puzzle coordinates snaps each cell to the nearest tray grid
-            // slot.
-            Point p = BlocksCoordinate.coordinate.initCoordinate.WorldToPuzzle(bwh.transform.localPosition);
-            Vector3 pos = BlocksCoordinate.coordinate.initCoordinate.PuzzleToWorld(p.x, p.y);
-            bwh.transform.localPosition = pos;
         }
 
         foreach ( BoxWidgetHandler bwh in currentShadowRoot.boxWidgets)
         {
-            bwh.transform.parent = this.transform;
+            bwh.transform.parent = initPoint.transform;
+            Point p = BlocksCoordinate.coordinate.initCoordinate.WorldToPuzzle(bwh.transform.localPosition);
+            Vector3 pos = BlocksCoordinate.coordinate.initCoordinate.PuzzleToWorld(p.x, p.y);
+            pos.z = bwh.transform.localPosition.z;
+            bwh.transform.localPosition = pos;
         }
         currentShadowRoot.transform.localEulerAngles = Vector3.zero;
+        currentShadowRoot.transform.position = new Vector3(currentShadowRoot.boxWidgets[0].transform.position.x, currentShadowRoot.boxWidgets[0].transform.position.y, currentShadowRoot.transform.position.z);
         foreach (BoxWidgetHandler bwh in currentShadowRoot.boxWidgets)
         {
             bwh.transform.parent = currentShadowRoot.transform;
             bwh.transform.localEulerAngles = Vector3.zero;
-            Point p = BlocksCoordinate.coordinate.initCoordinate.WorldToPuzzle(bwh.transform.localPosition);
-            Vector3 pos = BlocksCoordinate.coordinate.initCoordinate.PuzzleToWorld(p.x, p.y);
-            bwh.transform.localPosition = pos;
         }
 
         foreach (BoxWidgetHandler bwh in currentInitRoot.boxWidgets)
         {
-            bwh.transform.parent = this.transform;
+            bwh.transform.parent = initPoint.transform;
+            Point p = BlocksCoordinate.coordinate.initCoordinate.WorldToPuzzle(bwh.transform.localPosition);
+            Vector3 pos = BlocksCoordinate.coordinate.initCoordinate.PuzzleToWorld(p.x, p.y);
+            pos.z = bwh.transform.localPosition.z;
+            bwh.transform.localPosition = pos;
         }
         currentInitRoot.transform.localEulerAngles = Vector3.zero;
+        currentInitRoot.transform.position = new Vector3(currentInitRoot.boxWidgets[0].transform.position.x, currentInitRoot.boxWidgets[0].transform.position.y, currentInitRoot.transform.position.z);
         foreach (BoxWidgetHandler bwh in currentInitRoot.boxWidgets)
         {
             bwh.transform.parent = currentInitRoot.transform;
             bwh.transform.localEulerAngles = Vector3.zero;
-            Point p = BlocksCoordinate.coordinate.initCoordinate.WorldToPuzzle(bwh.transform.localPosition);
-            Vector3 pos = BlocksCoordinate.coordinate.initCoordinate.PuzzleToWorld(p.x, p.y);
-            bwh.transform.localPosition = pos;
         }
 
         rotatePosition.transform.localEulerAngles = Vector3.zero;
@@ -1216,9 +1225,10 @@ public class PuzzleCtrl : MonoBehaviour
         
         // The stored points of all three roots are recomputed against initPoint once the new
         // orientation and position are final.
-        currentRoot.SetPoints(initPoint, true);
-        currentShadowRoot.SetPoints(initPoint, true);
-        currentInitRoot.SetPoints(initPoint, true);
+        // Only an odd number of 60 degree turns swaps up and down.
+        currentRoot.SetPoints(initPoint, angle % 2 != 0);
+        currentShadowRoot.SetPoints(initPoint, angle % 2 != 0);
+        currentInitRoot.SetPoints(initPoint, angle % 2 != 0);
     }
 
     /// <summary>
