@@ -81,6 +81,18 @@ public static partial class Game
 		Wait(2f);
 	}
 
+	/// <summary>From a fresh start: the first package's last level, unlocked, open in PlayScene.</summary>
+	public static Data.Package ToLastLevel()
+	{
+		ToIntro();
+		Data.Package package = Data.packages[0];
+		int last = package.levels.Length - 1;
+		package.levels[last].record.locked = false;
+		package.record.page = last / 20;
+		ToLevel(0, last % 20);
+		return package;
+	}
+
 	static Vector3 Screen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
 
 	static string At(string verb, Vector3 screen)

@@ -65,12 +65,8 @@ public class PlayTests
 	[Fact]
 	public void TheLastLevelClearsThePackageThenTheListAndTheRatePrompt()
 	{
-		Game.ToIntro();
-		Data.Package package = Game.Data.packages[0];
+		Data.Package package = Game.ToLastLevel();
 		int last = package.levels.Length - 1;
-		package.levels[last].record.locked = false;
-		package.record.page = last / 20;
-		Game.ToLevel(0, last % 20);
 		Game.Solve();
 		Game.Wait(4f);
 		Assert.True(Game.PopupName == "PackageClearPopup" && package.record.isClear && Game.Data.options.record.quickPackageName == "");

@@ -103,12 +103,7 @@ public class PopupTests
 	[Fact]
 	public void PackageClearLeadsToTheRatePrompt()
 	{
-		Game.ToIntro();
-		Data.Package package = Game.Data.packages[0];
-		int last = package.levels.Length - 1;
-		package.levels[last].record.locked = false;
-		package.record.page = last / 20;
-		Game.ToLevel(0, last % 20);
+		Game.ToLastLevel();
 		Game.Solve();
 		Game.Wait(4f);
 		Game.Do("call PackageClearPopupHandler OnClick_ok");
