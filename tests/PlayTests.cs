@@ -6,18 +6,6 @@ using Xunit;
 public class PlayTests
 {
 	[Fact]
-	public void ALevelPlayedToItsClearKeepsItsRecords()
-	{
-		Game.ToIntro();
-		Game.ToLevel(0, 0);
-		Assert.Equal("PlayScene", Game.SceneName);
-		Game.Solve();
-		Game.Wait(4f);
-		Assert.Equal("ClearPopup", Game.PopupName);
-		Assert.True(Game.Data.currentLevel.record.isClear);
-	}
-
-	[Fact]
 	public void ClearPopupReplayAndNextKeepTheBestRecordsAcrossARestart()
 	{
 		Game.ToIntro();
@@ -41,6 +29,7 @@ public class PlayTests
 			Game.Wait(0.3f);
 		}
 		Game.Wait(4f);
+		Assert.Equal("ClearPopup", Game.PopupName);
 		Assert.True(level.record.moveCount == level.blockcount + 1 && !package.levels[1].record.locked);
 		float best = level.record.playTime;
 		Assert.InRange(best, 0.5f, 60f);
