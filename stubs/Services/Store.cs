@@ -7,10 +7,10 @@ namespace PriveLio.Store
 {
     public static class UncleBill
     {
-        // Rich means the ad-free item is owned; billing never grants it, so an unpaid player stays false.
+        // The player is unpaid: rich only when a test's own call made billing pay and the ad-free item was granted.
         public static bool IsRich
         {
-            get { return Wallet.GetItemCount("adfree") > 0; }
+            get { return StoreService.TestResult == true && Wallet.GetItemCount("adfree") > 0; }
         }
 
         public static void OpenStore(string appId, bool review)
