@@ -74,6 +74,8 @@ public class Director : SingletonMonoBehaviour<Director> {
     }
 
     void Start(){
+        SetLevelNumber();
+
         // Terms are only prompted for Korean system language when not yet agreed.
         if (Application.systemLanguage == SystemLanguage.Korean && !BMTerms.IsTermsAgree())
             BMTerms.ShowTerms();

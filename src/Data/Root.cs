@@ -30,10 +30,7 @@ namespace Data
 				p.levels = JsonFx.Json.JsonReader.Deserialize<Level[]>(JsonFileSystem.Read(p.name + "_package"));
 				p.LoadContext("Data.package." + p.name);
 				for (int i = 0; i < p.levels.Length; i++)
-				{
-					p.levels[i].num = i;
 					p.levels[i].LoadContext("Data.level." + p.name + "." + i);
-				}
 			}
 			foreach (Quest q in quests)
 				q.LoadContext("Data.quest." + q.id);
