@@ -227,7 +227,7 @@ namespace UnityEngine
         public static bool HasKey(string key) { return D.ContainsKey(key); }
         public static void DeleteKey(string key) { if (D.Remove(key)) Write(); }
         public static void DeleteAll() { D.Clear(); Write(); }
-        public static void Save() { Write(); }
+        public static void Save() { }   // every change is already written
     }
 
     public static class Debug
