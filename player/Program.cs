@@ -13,7 +13,6 @@ public static class Program
 
 	static void Main()
 	{
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		Host.Boot();
 		Host.Run(3f);
 		Look();
@@ -52,14 +51,16 @@ public static class Program
 			break;
 		case "wait": Host.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 		case "look": if (w.Length > 1) LookAt(w[1]); else Look(); break;
-		case "quit": Host.QuitRequested = true; break;
+		case "pause": Host.Pause(true); break;
+		case "resume": Host.Pause(false); break;
+		case "quit": Application.Quit(); break;
 		default: Console.WriteLine("unknown command: " + w[0]); break;
 		}
 	}
 
 	static void Pointer(string[] w, bool held)
 	{
-		Input.SetPointer(new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0f), held);
+		Input.SetPointer(new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0f), held, w.Length > 3 ? int.Parse(w[3]) : 0);
 	}
 
 	static IEnumerable<MonoBehaviour> Behaviours()

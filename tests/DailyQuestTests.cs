@@ -141,7 +141,7 @@ public class DailyQuestTests
 		Game.Do("call IntroSceneHandler OnClickSetting", "call SettingPopupHandler OnClickNotice", "call SettingPopupHandler OnClickNotice");
 		Assert.Equal(new[] { "Daily_1", "Daily_2", "Daily_3", "Daily_4", "Daily_5", "Daily_14" }, Alarm.Registered.Select(e => e.id));
 		Assert.Equal(DateTime.Today.AddDays(14).AddHours(18), Alarm.Registered[5].fireTime);
-		Game.Do("call SettingPopupHandler OnClickNotice");
+		Game.Do("call SettingPopupHandler OnClickNotice", "pause");
 		Assert.Empty(Alarm.Registered);
 	}
 }

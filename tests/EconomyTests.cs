@@ -69,7 +69,7 @@ public class EconomyTests
 		Game.Do("key escape");
 		Game.Wait(1f);
 		Game.ToLevel(0, 0);
-		Game.Do("key escape");
+		Game.Do("pause", "resume");  // back from the background: the pause screen
 		Assert.Equal("Paused", Game.Find<SettingPopupHandler>().title.text);
 		Game.Do("call SettingPopupHandler OnClickBack");
 		Game.Wait(2f);

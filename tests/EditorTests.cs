@@ -56,14 +56,10 @@ public class EditorTests : IDisposable
 		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2}", verb, s.x, s.y);
 	}
 
-	/// <summary>Holds mouse button 1 (right) or 2 (middle) over a cell for a moment.</summary>
+	/// <summary>Presses mouse button 1 (right) or 2 (middle) over a cell, as the host's pointer commands do.</summary>
 	static void Press(int button, int x, int y)
 	{
-		Game.Do(Cell("up", x, y));
-		Input.SetButton(button, true);
-		Game.Wait(0.1f);
-		Input.SetButton(button, false);
-		Game.Wait(0.1f);
+		Game.Do(Cell("down", x, y) + " " + button, Cell("up", x, y) + " " + button);
 	}
 
 	[Fact]

@@ -42,9 +42,10 @@ public class PopupTests
 		Assert.True(Active(p.signIn) && Active(p.achievementOff) && !Active(p.signOut));
 
 		// Leaderboard and achievements while signed out sign in first, and leave no lock behind.
-		Game.Do("call GooglePlayPopupHandler OnClick_Form_btn_Leaderboard");
+		Game.Do("call GooglePlayPopupHandler OnClick_Form_btn_Leaderboard", "wait 1");
 		Assert.True(Social.localUser.authenticated);
 		Assert.False(Scene.IsLocked);
+		Assert.True(Active(p.signOut) && Active(p.leaderboard));  // refreshed on the return from the screen
 		Game.Do("call GooglePlayPopupHandler OnClick_Form_btn_Achievement");
 		Assert.False(Scene.IsLocked);
 

@@ -24,11 +24,17 @@ public class SocialPlatformContext
     public void ShowAchievementsUI()
     {
         Debug.Log("[social] ShowAchievementsUI");
+        // The screen sends the app to the background and back.
+        Host.Pause(true);
+        Host.Pause(false);
     }
 
     public void ShowLeaderboardUI()
     {
         Debug.Log("[social] ShowLeaderboardUI");
+        // The screen sends the app to the background and back.
+        Host.Pause(true);
+        Host.Pause(false);
     }
 }
 

@@ -64,7 +64,7 @@ namespace UnityEngine
             lastPos = pos;
         }
 
-        public static void SetPointer(Vector3 screenPos, bool held) { pos = screenPos; SetButton(0, held); }
+        public static void SetPointer(Vector3 screenPos, bool held, int button = 0) { pos = screenPos; SetButton(button, held); }
         public static void SetButton(int button, bool h)
         {
             if (button < 0 || button > 2) return;
@@ -113,13 +113,7 @@ namespace UnityEngine
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian,
-        Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish,
-        Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hugarian = Hungarian
-    }
+    public enum SystemLanguage { Korean, Unknown }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -133,11 +127,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        const string Langs = "af:Afrikaans ar:Arabic eu:Basque be:Belarusian bg:Bulgarian ca:Catalan cs:Czech da:Danish nl:Dutch en:English "
-            + "et:Estonian fo:Faroese fi:Finnish fr:French de:German el:Greek he:Hebrew hu:Hungarian is:Icelandic id:Indonesian "
-            + "it:Italian ja:Japanese ko:Korean lv:Latvian lt:Lithuanian nb:Norwegian nn:Norwegian no:Norwegian pl:Polish "
-            + "pt:Portuguese ro:Romanian ru:Russian sr:SerboCroatian hr:SerboCroatian sk:Slovak sl:Slovenian es:Spanish "
-            + "sv:Swedish th:Thai tr:Turkish uk:Ukrainian vi:Vietnamese";
         static int frameRate = -1;
         public static string loadedLevelName = "";
         internal static void ResetStandIn() { loadedLevelName = ""; frameRate = -1; }
@@ -150,12 +139,7 @@ namespace UnityEngine
         {
             get
             {
-                CultureInfo c = CultureInfo.CurrentCulture;
-                string iso = c.TwoLetterISOLanguageName;
-                if (iso == "zh") return c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-                foreach (string pair in Langs.Split(' '))
-                    if (pair.StartsWith(iso + ":")) return (SystemLanguage)Enum.Parse(typeof(SystemLanguage), pair.Substring(iso.Length + 1));
-                return SystemLanguage.Unknown;
+                return CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "ko" ? SystemLanguage.Korean : SystemLanguage.Unknown;
             }
         }
 
