@@ -378,6 +378,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene {
 	}
 
 	void OnClickLoadLevelDraw( int index ) {
+		LoadPackage(conditions.packageName);
 		Data.Level level = editPackage.levels[index - 1];
 		conditions.blockCount = level.blockcount;
 		conditions.isFake = level.isFake;
@@ -404,6 +405,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene {
 	}
 
 	void OnClickLoad( int index) {
+		LoadPackage(conditions.packageName);
 		// Out-of-range indices are ignored; index is 1-based.
 		if (index - 1 >= editPackage.levels.Length) return;
 

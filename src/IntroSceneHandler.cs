@@ -129,6 +129,16 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene {
 		Scene.ChangeTo("PackageScene", false);
 	}
 
+	void OnClickRotate() {
+		BMSoundHelper.Play("se_btnclick", false, 1f);
+
+		GameMode.gameMode = GameType.TRIANGLE;
+		GameMode.isDaily = false;
+		BlocksCoordinate.coordinate = new BlockTriangleCoordinate();
+
+		Scene.ChangeTo("PackageScene", true);
+	}
+
 	void OnClickEdit() {
 		BMSoundHelper.Play("se_btnclick", false, 1f);
 

@@ -97,6 +97,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             DataContainer<Data.Root>.Data.tutorialdata.record.isFirstRotate == true)
         {
             Scene.QueuePopup("RotateTutorialPopup");
+            DataContainer<Data.Root>.Data.tutorialdata.record.isFirstRotate = false;
+            DataContainer<Data.Root>.Data.tutorialdata.SaveContext();
         }
     }
 

@@ -85,6 +85,9 @@ public class EditorTests : IDisposable
 		// A load index past the end is ignored.
 		Game.Find<EditLevelConditions>().LoadLevel(2);
 		Assert.Equal("Level - 1", Game.Find<EditSceneHandler>().title.text);
+		// Another package's level loads with no edit before it.
+		Game.Do("set EditLevelConditions packageName Basic1", "call EditLevelConditions LoadLevelDraw 2");
+		Assert.Equal("Level - 2", Game.Find<EditSceneHandler>().title.text);
 
 		// The bounding box starts at (5, 2), an odd corner: 7 x 2 cells, triangles reversed.
 		Data.Level level = Read("EdTest").Single();
