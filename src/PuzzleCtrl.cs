@@ -1200,7 +1200,8 @@ public class PuzzleCtrl : MonoBehaviour
                 if ( bottomY > bwh.transform.position.y )
                 {
                     float a = Mathf.Max(bwh.transform.position.y, bottomY) - Mathf.Min(bwh.transform.position.y, bottomY);
-                    float b = Mathf.CeilToInt(a / sY) * sY;
+                    // Rows move in pairs: a single row puts each triangle on a slot turned the other way.
+                    float b = Mathf.CeilToInt(a / sY / 2f) * 2f * sY;
                     Vector3 pos = currentRoot.transform.position;
                     pos.y = pos.y + b;
                     currentRoot.transform.position = pos;
@@ -1212,7 +1213,7 @@ public class PuzzleCtrl : MonoBehaviour
                 if ( topY < bwh.transform.position.y )
                 {
                     float a = Mathf.Max(bwh.transform.position.y, topY) - Mathf.Min(bwh.transform.position.y, topY);
-                    float b = Mathf.CeilToInt(a / sY) * sY;
+                    float b = Mathf.CeilToInt(a / sY / 2f) * 2f * sY;
                     Vector3 pos = currentRoot.transform.position;
                     pos.y = pos.y - b;
                     currentRoot.transform.position = pos;

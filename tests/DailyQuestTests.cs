@@ -113,9 +113,11 @@ public class DailyQuestTests
 		Game.Data.userdata.record.allMoveCount = 19;
 		Game.Drag(1, new Point(-9, -9));  // the 20th move
 		Assert.Equal("Busy Hands", Game.Find<QuestNoticeOverlayHandler>().questTitle.text);
+		GameObject dot = Game.Find<QuestIconWidgetHandler>().noti;  // the quest button's dot: a quest to claim
+		Assert.True(dot.activeSelf);
 		Game.Do("key escape", "call SettingPopupHandler OnClickBack");
 		Game.Wait(2f);
-		Game.Do("call LevelSceneHandler OnClickQuest");  // the touch quest clears too
+		Game.Do("call QuestIconWidgetHandler OnClickQuest");  // the touch quest clears too
 		Game.Wait(1f);
 		Func<string> list = () => string.Join(" ", Game.Find<QuestPopupHandler>().pageContents.transform.Cast<Transform>().Select(t => t.name.Substring(0, 4) + t.name[9]));
 		Assert.Equal("001.C 008.C 000.N 002.N 003.N 004.N 005.N 006.N 007.N 009.N 010.N", list());
@@ -128,6 +130,7 @@ public class DailyQuestTests
 		Game.Wait(2f);
 		Assert.Equal("LevelScene", Game.SceneName);
 		Assert.Equal("Basic2", Game.Data.currentPackage.name);
+		Assert.False(dot.activeSelf);
 	}
 
 	[Fact]

@@ -71,6 +71,8 @@ public class EconomyTests
 		Game.ToLevel(0, 0);
 		Game.Do("pause", "resume");  // back from the background: the pause screen
 		Assert.Equal("Paused", Game.Find<SettingPopupHandler>().title.text);
+		Game.Drag(0, BlocksCoordinate.coordinate.coordinate.IndexToPuzzle(Game.Data.currentLevel.level[0][0]));
+		Assert.False(GameObject.Find("boxRoot0").GetComponent<BoxRootWidgetHandler>().isSet);  // the pause screen covers the board
 		Game.Do("call SettingPopupHandler OnClickBack");
 		Game.Wait(2f);
 		Assert.Equal("LevelScene", Game.SceneName);

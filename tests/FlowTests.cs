@@ -79,7 +79,9 @@ public class FlowTests
 		Game.ToIntro();
 		Assert.False(Game.Data.quests.First(q => q.successmethod == "tutorial").record.isClear);
 
-		Game.Boot();
+		Game.Boot();  // the intro page: the scene's coin overlay off, no finger
+		GameObject coins = Director.Instance.topOverlay;
+		Assert.True(coins.transform.parent == null && !coins.activeSelf && !Game.Find<PuzzleCtrl>().finger.activeSelf);
 		Game.Do("call TutorialPopupHandler OnClickPlay");
 		Game.Wait(1f);
 		// First board: one piece; second board: two pieces and a decoy. The finger shows the way each time.
@@ -92,7 +94,7 @@ public class FlowTests
 		Assert.Equal("TutorialClearPopup", Game.PopupName);
 		Game.Do("call TutorialClearPopupHandler OnClickNext");
 		Game.Wait(2f);
-		Assert.True(!Scene.IsPopupOpen("TutorialPopup") && Game.Data.quests.First(q => q.successmethod == "tutorial").record.isClear);
+		Assert.True(!Scene.IsPopupOpen("TutorialPopup") && coins.activeSelf && Game.Data.quests.First(q => q.successmethod == "tutorial").record.isClear);
 	}
 
 	static PackageWidgetHandler Card(int index)
@@ -130,8 +132,8 @@ public class FlowTests
 		Game.Do("call PackageSceneHandler OnClick_Form_back");
 		Game.Wait(2f);
 		Assert.Equal("IntroScene", Game.SceneName);
-		// The rotate list: back from a rotate package's level list.
-		Game.ToLevelList("Rotate1");
+		// The rotate list: from the intro's rotate button, and back from a rotate package's level list.
+		Game.ToRotateLevelList();
 		Game.Do("call LevelSceneHandler OnClick_Form_back");
 		Game.Wait(2f);
 		scene = Game.Find<PackageSceneHandler>();
@@ -225,7 +227,7 @@ public class FlowTests
 	public void RotateModeTapsTurnPiecesDragsMoveThemResetReloads()
 	{
 		Game.ToIntro();
-		Game.ToLevelList("Rotate1");
+		Game.ToRotateLevelList();
 		Game.Do("call level0 OnClick_Self");
 		Game.Wait(2f);
 		Game.Do("key escape"); // the rotate tutorial
@@ -233,6 +235,9 @@ public class FlowTests
 		for (int i = 0; i < level.level.Length; i++) AssertTurned(level, i, level.rotateIndex[i]);
 		Game.Tap(0);
 		AssertTurned(level, 0, level.rotateIndex[0] + 1);
+		PuzzleCtrl ctrl = Game.Find<PuzzleCtrl>();  // it stays in the tray
+		Assert.All(GameObject.Find("boxRoot0").GetComponent<BoxRootWidgetHandler>().boxWidgets, b => Assert.InRange(b.transform.position.y,
+			ctrl.bottomPosition.transform.position.y, ctrl.topPosition.transform.position.y));
 		Game.Do("call PlaySceneHandler OnClickReply");
 		Game.Wait(0.5f);
 		AssertTurned(level, 0, level.rotateIndex[0]);
@@ -249,18 +254,37 @@ public class FlowTests
 		Assert.Equal("ClearPopup", Game.PopupName);
 		Assert.True(level.record.isClear);
 	}
+
+	// The rotate tutorial opens on the first rotate level only. A turn past the tray's bottom edge is pushed back
+	// up by a pair of rows, so that every triangle of the tray stays on a slot of its own direction.
+	[Fact]
+	public void RotateTutorialOnceAndATurnPushedBackIntoTheTrayKeepsItsSlots()
+	{
+		Game.ToIntro();
+		Game.ToRotateLevelList();
+		Game.Data.currentPackage.levels[4].record.locked = false;
+		Game.Do("call level0 OnClick_Self");
+		Game.Wait(2f);
+		Assert.Equal("RotateTutorialPopup", Game.PopupName);
+		Game.Do("key escape", "key escape", "call SettingPopupHandler OnClickBack");
+		Game.Wait(2f);
+		Game.Do("call level4 OnClick_Self");
+		Game.Wait(2f);
+		Assert.Null(Game.PopupName);
+		Game.Tap(2);
+		Assert.Single(Enumerable.Range(0, Game.Data.currentLevel.level.Length).Select(i => GameObject.Find("boxRoot" + i).GetComponent<BoxRootWidgetHandler>())
+			.SelectMany(r => r.boxWidgets.Select((b, n) => (r.points[n].x + r.points[n].y) % 2 == 0 == b.isUp)).Distinct());
+	}
 }
 
 public static partial class Game
 {
-	/// <summary>
-	/// From the intro to a package's level list the way a quest's go-now does it (QuestPopupHandler): the rotate
-	/// packages are on no list the intro reaches.
-	/// </summary>
-	public static void ToLevelList(string package)
+	/// <summary>From the intro to the rotate package's level list: the intro's rotate button, then its card.</summary>
+	public static void ToRotateLevelList()
 	{
-		Data.currentPackage = Data.packages.First(p => p.name == package);
-		Scene.ChangeTo("LevelScene");
+		Do("call IntroSceneHandler OnClickRotate");
+		Wait(2f);
+		Do("call 005.PackageWidgetHandler OnClick_Self");
 		Wait(2f);
 	}
 

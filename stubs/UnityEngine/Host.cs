@@ -183,8 +183,11 @@ namespace UnityEngine
             GameObject g;
             if (ft == typeof(GameObject))
             {
+                Layout.Spec spec = Layout.Object(owner.GetType(), name);
+                // A field that holds one of the engine scene's root objects.
+                if (spec != null && spec.root != null) return Engine.objects.Find(o => !o.dead && o.transform.parent == null && o.name == spec.root);
                 g = Child(owner.gameObject, name, true);
-                if (g != null && Layout.Inactive(owner.GetType(), name)) g.SetActive(false);
+                if (g != null && spec != null) spec.Apply(g);
                 return g;
             }
             if (ft == typeof(Transform)) { g = Child(owner.gameObject, name, true); return g == null ? null : g.transform; }
@@ -251,8 +254,33 @@ namespace UnityEngine
 
         public static int ArrayLength(Type owner, string field) { return Lookup("arrays", owner, field); }
         public static int PageSlots(Type owner, string field) { return Lookup("pages", owner, field); }
-        // A plain object field that the prefab holds switched off ("inactive" section).
-        public static bool Inactive(Type owner, string field) { return Lookup("inactive", owner, field) != 0; }
+
+        // What the prefab holds in a plain object field ("objects" section): one of the scene's root objects, or the
+        // child switched off, placed, tagged, with a box collider of that size.
+        internal sealed class Spec
+        {
+            public string root, tag;
+            public bool inactive;
+            public float[] position, collider;
+
+            internal void Apply(GameObject g)
+            {
+                if (inactive) g.SetActive(false);
+                if (position != null) g.transform.localPosition = new Vector3(position[0], position[1], position[2]);
+                if (tag != null) g.tag = tag;
+                if (collider != null) g.AddComponent<BoxCollider>().size = new Vector3(collider[0], collider[1], collider[2]);
+            }
+        }
+
+        internal static Spec Object(Type owner, string field)
+        {
+            JsonElement s, v;
+            if (!Section("objects", out s)) return null;
+            for (Type t = owner; t != null; t = t.BaseType)
+                if (s.TryGetProperty(t.Name + "." + field, out v))
+                    return JsonSerializer.Deserialize<Spec>(v.GetRawText(), new JsonSerializerOptions { IncludeFields = true });
+            return null;
+        }
 
         public static IEnumerable<string> SceneNames()
         {
