@@ -19,6 +19,5 @@ namespace blocktrianglepuzzletangram
 
 		public override bool Equals(object obj) { return obj is Point && this == (Point)obj; }
 		public override int GetHashCode() { return x * 7919 + y; }
-		public override string ToString() { return string.Format("({0}, {1})", x, y); }
 	}
 }

@@ -28,8 +28,8 @@ public class EconomyTests
 		Assert.NotEqual(y, bounce.localPosition.y);  // 8 moves = blockcount x 4
 		Game.Do("call PlaySceneHandler OnClickHint");
 		Assert.Equal(75, Game.Coins);
-		Assert.Null(GameObject.Find("boxHintRoot0"));  // piece 0 already sits on its place
-		Assert.NotNull(GameObject.Find("boxHintRoot1"));
+		Assert.Null(Game.Named("boxHintRoot0"));  // piece 0 already sits on its place
+		Assert.NotNull(Game.Named("boxHintRoot1"));
 		Game.Do("call PlaySceneHandler OnClickHint");
 		Assert.Equal(75, Game.Coins);
 	}
@@ -41,10 +41,10 @@ public class EconomyTests
 		Game.ToLevel(0, 0);
 		Game.Drag(0, Place(0));
 		Game.Wait(0.5f);
-		Assert.NotEqual(GameObject.Find("boxInitRoot0").transform.position, GameObject.Find("boxRoot0").transform.position);
+		Assert.NotEqual(Game.Named("boxInitRoot0").transform.position, Game.Named("boxRoot0").transform.position);
 		Game.Do("call PlaySceneHandler OnClickReply");
 		Game.Wait(0.5f);
-		Assert.Equal(GameObject.Find("boxInitRoot0").transform.position, GameObject.Find("boxRoot0").transform.position);
+		Assert.Equal(Game.Named("boxInitRoot0").transform.position, Game.Named("boxRoot0").transform.position);
 		Game.Drag(1, Place(1));
 		Game.Wait(4f);
 		Assert.Null(Game.PopupName);  // piece 0's cells were emptied: the board is not full
@@ -72,7 +72,7 @@ public class EconomyTests
 		Game.Do("pause", "resume");  // back from the background: the pause screen
 		Assert.Equal("Paused", Game.Find<SettingPopupHandler>().title.text);
 		Game.Drag(0, BlocksCoordinate.coordinate.coordinate.IndexToPuzzle(Game.Data.currentLevel.level[0][0]));
-		Assert.False(GameObject.Find("boxRoot0").GetComponent<BoxRootWidgetHandler>().isSet);  // the pause screen covers the board
+		Assert.False(Game.Named("boxRoot0").GetComponent<BoxRootWidgetHandler>().isSet);  // the pause screen covers the board
 		Game.Do("call SettingPopupHandler OnClickBack");
 		Game.Wait(2f);
 		Assert.Equal("LevelScene", Game.SceneName);
@@ -110,12 +110,12 @@ public class EconomyTests
 		Game.Do("call PlaySceneHandler OnClickVideoAds");
 		Game.Wait(3f);
 		Assert.Equal(coins + 5, Game.Coins);
-		Assert.Equal(1, PlayerPrefs.GetInt("PlayScene_ADREWARD_COUNT"));
+		Assert.Equal(1, PlayerPrefs.GetInt("PlayScene_ADREWARD_COUNT", 0));
 		PlayerPrefs.SetInt("PlayScene_ADREWARD_COUNT", RewardAd.PLAY_ADREWARD);
 		Assert.False(RewardAd.IsAdInterstitialReward("PlayScene"));
 		Assert.True(RewardAd.IsAdInterstitialReward("DailyRewardPopup_TRIANGLE"));
 		PlayerPrefs.SetString("PlayScene_ADREWARD_TIME", DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd"));
 		Assert.True(RewardAd.IsAdInterstitialReward("PlayScene"));
-		Assert.Equal(0, PlayerPrefs.GetInt("PlayScene_ADREWARD_COUNT"));
+		Assert.Equal(0, PlayerPrefs.GetInt("PlayScene_ADREWARD_COUNT", 0));
 	}
 }

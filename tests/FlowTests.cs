@@ -21,7 +21,7 @@ public class FlowTests
 		Assert.Equal("100%", loading.progressText.text);
 		Assert.Equal("IntroScene", Game.SceneName);
 		Assert.Empty(Host.Errors);
-		Assert.True(PriveLio.Context.BMPlatform != null && PriveLio.Context.AdManager.running && BannerAnchor.BannerActive);
+		Assert.True(PriveLio.Context.BMPlatform != null && BannerAnchor.BannerActive);
 
 		// A package meant for a later update is neither unlocked by the intro nor listed.
 		Data.Package later = Package("Basic2");
@@ -99,7 +99,7 @@ public class FlowTests
 
 	static PackageWidgetHandler Card(int index)
 	{
-		GameObject g = GameObject.Find(string.Format("{0:D3}.PackageWidgetHandler", index));
+		GameObject g = Game.Named(string.Format("{0:D3}.PackageWidgetHandler", index));
 		return g == null ? null : g.GetComponent<PackageWidgetHandler>();
 	}
 
@@ -180,7 +180,7 @@ public class FlowTests
 		Game.Do(string.Format("call {0:D3}.PackageWidgetHandler OnClick_Self", Array.IndexOf(Game.Data.packages, package)));
 		Game.Wait(2f);
 		LevelSceneHandler scene = Game.Find<LevelSceneHandler>();
-		Func<int, Transform> slot = level => scene.pager.GetPage(level / 20).transform.Find("level" + level % 20);
+		Func<int, Transform> slot = level => scene.pager.transform.Find("page" + level / 20 + "/level" + level % 20);
 		Assert.Equal((n + 19) / 20, scene.pager.PageCount);
 		Assert.Equal(0, scene.pager.PageIndex);
 		Assert.Equal("btn_level_clear", slot(19).GetComponent<LevelWidgetHandler>().sprite.spriteName);
@@ -212,12 +212,12 @@ public class FlowTests
 		float s = BlocksCoordinate.coordinate.initCoordinate.size / board.size, a = turns * Mathf.PI / 3f;
 		Func<Vector3, bool, Vector2> centre = (w, up) => new Vector2(w.x, w.y + (up ? -1f : 1f) * board.SizeY * s / 6f);
 		Func<byte, Vector2> cell = i => { Point p = board.IndexToPuzzle(i); return centre(board.PuzzleToWorld(p) * s, (p.x + p.y) % 2 == 0 != level.isReverse); };
-		BoxRootWidgetHandler r = GameObject.Find("boxRoot" + piece).GetComponent<BoxRootWidgetHandler>();
+		BoxRootWidgetHandler r = Game.Named("boxRoot" + piece).GetComponent<BoxRootWidgetHandler>();
 		Assert.Equal(level.level[piece].Length, r.boxWidgets.Count);
 		for (int i = 0; i < r.boxWidgets.Count; i++)
 		{
 			Vector2 v = cell(level.level[piece][i]) - cell(level.level[piece][0]);
-			Vector2 turned = new Vector2(v.x * Mathf.Cos(a) - v.y * Mathf.Sin(a), v.x * Mathf.Sin(a) + v.y * Mathf.Cos(a));
+			Vector2 turned = new Vector2(v.x * (float)Math.Cos(a) - v.y * (float)Math.Sin(a), v.x * (float)Math.Sin(a) + v.y * (float)Math.Cos(a));
 			Vector2 seen = centre(r.boxWidgets[i].transform.position, r.boxWidgets[i].isUp) - centre(r.boxWidgets[0].transform.position, r.boxWidgets[0].isUp);
 			Assert.True((turned - seen).magnitude < 0.02f, turned + " != " + seen);
 		}
@@ -236,7 +236,7 @@ public class FlowTests
 		Game.Tap(0);
 		AssertTurned(level, 0, level.rotateIndex[0] + 1);
 		PuzzleCtrl ctrl = Game.Find<PuzzleCtrl>();  // it stays in the tray
-		Assert.All(GameObject.Find("boxRoot0").GetComponent<BoxRootWidgetHandler>().boxWidgets, b => Assert.InRange(b.transform.position.y,
+		Assert.All(Game.Named("boxRoot0").GetComponent<BoxRootWidgetHandler>().boxWidgets, b => Assert.InRange(b.transform.position.y,
 			ctrl.bottomPosition.transform.position.y, ctrl.topPosition.transform.position.y));
 		Game.Do("call PlaySceneHandler OnClickReply");
 		Game.Wait(0.5f);
@@ -248,7 +248,7 @@ public class FlowTests
 			for (int t = level.rotateIndex[i]; t % 6 != 0; t++) Game.Tap(i);
 			Game.RotateDrag(i, BlocksCoordinate.coordinate.coordinate.IndexToPuzzle(level.level[i][0]));
 			Game.Wait(0.3f);
-			Assert.True(GameObject.Find("boxRoot" + i).GetComponent<BoxRootWidgetHandler>().isSet);
+			Assert.True(Game.Named("boxRoot" + i).GetComponent<BoxRootWidgetHandler>().isSet);
 		}
 		Game.Wait(4f);
 		Assert.Equal("ClearPopup", Game.PopupName);
@@ -272,7 +272,7 @@ public class FlowTests
 		Game.Wait(2f);
 		Assert.Null(Game.PopupName);
 		Game.Tap(2);
-		Assert.Single(Enumerable.Range(0, Game.Data.currentLevel.level.Length).Select(i => GameObject.Find("boxRoot" + i).GetComponent<BoxRootWidgetHandler>())
+		Assert.Single(Enumerable.Range(0, Game.Data.currentLevel.level.Length).Select(i => Game.Named("boxRoot" + i).GetComponent<BoxRootWidgetHandler>())
 			.SelectMany(r => r.boxWidgets.Select((b, n) => (r.points[n].x + r.points[n].y) % 2 == 0 == b.isUp)).Distinct());
 	}
 }
@@ -290,7 +290,7 @@ public static partial class Game
 
 	static Vector3 TrayCell(int piece)
 	{
-		return Screen(GameObject.Find("boxRoot" + piece).GetComponent<BoxRootWidgetHandler>().boxWidgets[0].transform.position);
+		return Screen(Game.Named("boxRoot" + piece).GetComponent<BoxRootWidgetHandler>().boxWidgets[0].transform.position);
 	}
 
 	/// <summary>Rotate mode: a press and release on piece i without moving.</summary>
@@ -305,7 +305,7 @@ public static partial class Game
 	{
 		Do(At("down", TrayCell(piece)), At("drag", TrayCell(piece) + new Vector3(0f, -150f, 0f)));
 		Vector3 goal = Find<PuzzleCtrl>().transform.TransformPoint(BlocksCoordinate.coordinate.coordinate.PuzzleToWorld(target));
-		Vector3 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition) + (goal - GameObject.Find("boxRoot" + piece).transform.position);
+		Vector3 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition) + (goal - Game.Named("boxRoot" + piece).transform.position);
 		Do(At("drag", Screen(pointer)), At("up", Screen(pointer)));
 	}
 }

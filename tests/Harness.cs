@@ -53,6 +53,13 @@ public static partial class Game
 		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().LastOrDefault();
 	}
 
+	/// <summary>The first active object of that name.</summary>
+	public static GameObject Named(string name)
+	{
+		Transform t = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().FirstOrDefault(x => x.name == name);
+		return t == null ? null : t.gameObject;
+	}
+
 	public static string SceneName { get { return Scene.CurrentScene().name; } }
 
 	public static string PopupName { get { return Scene.IsPopupOpen() ? Scene.CurrentPopup().name : null; } }
@@ -107,7 +114,7 @@ public static partial class Game
 	public static void Drag(int piece, Point target)
 	{
 		PuzzleCtrl ctrl = Find<PuzzleCtrl>();
-		BoxRootWidgetHandler root = GameObject.Find("boxRoot" + piece).GetComponent<BoxRootWidgetHandler>();
+		BoxRootWidgetHandler root = Game.Named("boxRoot" + piece).GetComponent<BoxRootWidgetHandler>();
 		Vector3 cell = root.boxWidgets[0].transform.position;
 		Do(At("down", Screen(cell)));
 		Vector3 goal = ctrl.transform.TransformPoint(BlocksCoordinate.coordinate.coordinate.PuzzleToWorld(target));

@@ -13,13 +13,13 @@ public class PlayTests
 		Data.Package package = Game.Data.currentPackage;
 		Data.Level level = Game.Data.currentLevel;
 		// A drop off the board flies back to the tray and counts as a move.
-		BoxRootWidgetHandler root = GameObject.Find("boxRoot0").GetComponent<BoxRootWidgetHandler>();
+		BoxRootWidgetHandler root = Game.Named("boxRoot0").GetComponent<BoxRootWidgetHandler>();
 		Vector3 home = root.transform.position;
 		Game.Drag(0, new Point(level.width + 2, 0));
 		Game.Wait(0.5f);
-		Assert.True(!root.isSet && Vector3.Distance(home, root.transform.position) < 0.01f);
+		Assert.True(!root.isSet && (home - root.transform.position).magnitude < 0.01f);
 		// The tray keeps the pieces apart; the board clears when its last cell is filled, not before.
-		Point[][] tray = Enumerable.Range(0, level.level.Length).Select(i => GameObject.Find("boxRoot" + i).GetComponent<BoxRootWidgetHandler>().points.ToArray()).ToArray();
+		Point[][] tray = Enumerable.Range(0, level.level.Length).Select(i => Game.Named("boxRoot" + i).GetComponent<BoxRootWidgetHandler>().points.ToArray()).ToArray();
 		Assert.DoesNotContain(tray.SelectMany((a, i) => tray.Take(i).SelectMany(b => b), (a, b) => new { a, b }),
 			t => t.a.Any(c => BoardRulesTests.Touch(GameType.TRIANGLE, BlocksCoordinate.coordinate.initCoordinate, c, t.b)));
 		for (int i = 0; i < level.blockcount; i++)

@@ -25,7 +25,6 @@ public static class Scene
 
 	public static string TransitionName = "Custom";
 	public static float SceneChangeTime = 1.0f;
-	public static string LockName;
 	static bool locked, changing, escapeEvent;
 	static Entry scene;
 	static List<Entry> popups = new List<Entry>();
@@ -34,7 +33,7 @@ public static class Scene
 
 	internal static void ResetStandIn()
 	{
-		TransitionName = "Custom"; SceneChangeTime = 1.0f; LockName = null;
+		TransitionName = "Custom"; SceneChangeTime = 1.0f;
 		locked = changing = escapeEvent = false;
 		scene = null; popups.Clear(); queue.Clear(); overlays.Clear();
 	}
@@ -47,8 +46,8 @@ public static class Scene
 
 	// One flag, not a counter: any Unlock releases every Lock.
 	public static bool IsLocked { get { return locked; } }
-	public static void Lock(string name = null) { locked = true; LockName = name; }
-	public static void Unlock() { locked = false; LockName = null; }
+	public static void Lock(string name = null) { locked = true; }
+	public static void Unlock() { locked = false; }
 
 	public static GameObject CurrentScene() { return scene != null ? scene.go : null; }
 	public static GameObject CurrentPopup() { return popups.Count > 0 ? popups[popups.Count - 1].go : null; }

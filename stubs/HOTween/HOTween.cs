@@ -15,15 +15,7 @@ namespace Holoville.HOTween
 		public object[] parms;
 	}
 
-	public interface IHOTweenComponent
-	{
-		string id { get; set; }
-		bool isComplete { get; }
-		void Play();
-		void Kill();
-		void Complete();
-		IEnumerator WaitForCompletion();
-	}
+	public interface IHOTweenComponent { }
 
 	public abstract class ABSTweenComponent : IHOTweenComponent
 	{
@@ -34,11 +26,10 @@ namespace Holoville.HOTween
 		internal double elapsed;
 		internal bool started, complete, killed, paused, owned;
 		internal int loopsDone;
-		internal TweenDelegate.TweenCallback onComplete, onUpdate, onStepComplete;
+		internal TweenDelegate.TweenCallback onComplete, onUpdate;
 		internal TweenDelegate.TweenCallbackWParms onCompleteW, onUpdateW, onStepCompleteW;
 		internal object[] onCompleteParms, onUpdateParms, onStepCompleteParms;
 
-		public bool isComplete { get { return complete; } }
 		// The length on a sequence's timeline (a loop without end counts once there).
 		internal float Span { get { return delay + dur * Math.Max(loops, 1); } }
 
@@ -83,7 +74,7 @@ namespace Holoville.HOTween
 			}
 			Render(pos);
 			Fire(onUpdate, onUpdateW, onUpdateParms);
-			while (loopsDone < done) { loopsDone++; Fire(onStepComplete, onStepCompleteW, onStepCompleteParms); }
+			while (loopsDone < done) { loopsDone++; Fire(null, onStepCompleteW, onStepCompleteParms); }
 			if (final && !complete) { complete = true; Fire(onComplete, onCompleteW, onCompleteParms); }
 		}
 
@@ -288,11 +279,6 @@ namespace Holoville.HOTween
 		public static Tweener To(object target, float duration, string propName, object endValue)
 		{
 			return To(target, duration, new TweenParms().Prop(propName, endValue));
-		}
-
-		public static Tweener To(object target, float duration, string propName, object endValue, bool isRelative)
-		{
-			return To(target, duration, new TweenParms().Prop(propName, endValue, isRelative));
 		}
 
 		public static Tweener To(object target, float duration, TweenParms parms)

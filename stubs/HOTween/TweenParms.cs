@@ -5,20 +5,7 @@ using Holoville.HOTween.Core;
 
 namespace Holoville.HOTween
 {
-	public enum EaseType
-	{
-		Linear,
-		EaseInSine, EaseOutSine, EaseInOutSine,
-		EaseInQuad, EaseOutQuad, EaseInOutQuad,
-		EaseInCubic, EaseOutCubic, EaseInOutCubic,
-		EaseInQuart, EaseOutQuart, EaseInOutQuart,
-		EaseInQuint, EaseOutQuint, EaseInOutQuint,
-		EaseInExpo, EaseOutExpo, EaseInOutExpo,
-		EaseInCirc, EaseOutCirc, EaseInOutCirc,
-		EaseInElastic, EaseOutElastic, EaseInOutElastic,
-		EaseInBack, EaseOutBack, EaseInOutBack,
-		EaseInBounce, EaseOutBounce, EaseInOutBounce,
-	}
+	public enum EaseType { Linear, EaseOutSine, EaseInOutSine, EaseOutQuad, EaseOutElastic, EaseInBack, EaseOutBack, EaseOutBounce }
 
 	public enum LoopType { Restart, Yoyo }
 
@@ -29,35 +16,30 @@ namespace Holoville.HOTween
 	{
 		public static float Apply(EaseType e, float t, float amplitude, float period)
 		{
-			if (e == EaseType.Linear) return t;
-			int family = ((int)e - 1) / 3, kind = ((int)e - 1) % 3;
-			if (kind == 0) return In(family, t, amplitude, period);
-			if (kind == 1) return 1f - In(family, 1f - t, amplitude, period);
-			return t < 0.5f ? In(family, t * 2f, amplitude, period) * 0.5f : 1f - In(family, 2f - t * 2f, amplitude, period) * 0.5f;
+			switch (e)
+			{
+			case EaseType.EaseOutSine: return (float)Math.Sin(t * Math.PI / 2);
+			case EaseType.EaseInOutSine: return (float)(1 - Math.Cos(t * Math.PI)) / 2f;
+			case EaseType.EaseOutQuad: return 1f - (1f - t) * (1f - t);
+			case EaseType.EaseOutElastic: return 1f - InElastic(1f - t, amplitude, period);
+			case EaseType.EaseInBack: return InBack(t, amplitude);
+			case EaseType.EaseOutBack: return 1f - InBack(1f - t, amplitude);
+			case EaseType.EaseOutBounce: return OutBounce(t);
+			default: return t;
+			}
 		}
 
-		static float In(int family, float t, float a, float p)
+		static float InElastic(float t, float a, float p)
 		{
-			double x = t;
-			switch (family)
-			{
-			case 0: return (float)(1 - Math.Cos(x * Math.PI / 2));
-			case 1: return t * t;
-			case 2: return t * t * t;
-			case 3: return t * t * t * t;
-			case 4: return t * t * t * t * t;
-			case 5: return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (x - 1));
-			case 6: return (float)(1 - Math.Sqrt(Math.Max(0, 1 - x * x)));
-			case 7:
-				if (t <= 0f || t >= 1f) return t;
-				double per = p > 0 ? p : 0.3, amp = Math.Max(a, 1f), s = per / (2 * Math.PI) * Math.Asin(1 / amp);
-				return (float)(-amp * Math.Pow(2, 10 * (x - 1)) * Math.Sin((x - 1 - s) * 2 * Math.PI / per));
-			case 8:
-				float o = a > 0 ? a : 1.70158f;
-				return t * t * ((o + 1) * t - o);
-			default:
-				return 1f - OutBounce(1f - t);
-			}
+			if (t <= 0f || t >= 1f) return t;
+			double x = t, per = p > 0 ? p : 0.3, amp = Math.Max(a, 1f), s = per / (2 * Math.PI) * Math.Asin(1 / amp);
+			return (float)(-amp * Math.Pow(2, 10 * (x - 1)) * Math.Sin((x - 1 - s) * 2 * Math.PI / per));
+		}
+
+		static float InBack(float t, float a)
+		{
+			float o = a > 0 ? a : 1.70158f;
+			return t * t * ((o + 1) * t - o);
 		}
 
 		static float OutBounce(float t)
@@ -75,14 +57,14 @@ namespace Holoville.HOTween
 		internal string id;
 		internal int loops = 1;
 		internal LoopType loopType = LoopType.Restart;
-		internal TweenDelegate.TweenCallback onComplete, onUpdate, onStepComplete;
+		internal TweenDelegate.TweenCallback onComplete, onUpdate;
 		internal TweenDelegate.TweenCallbackWParms onCompleteW, onUpdateW, onStepCompleteW;
 		internal object[] onCompleteParms, onUpdateParms, onStepCompleteParms;
 
 		internal void ApplyTo(ABSTweenComponent c)
 		{
 			c.id = id; c.loops = loops; c.loopType = loopType;
-			c.onComplete = onComplete; c.onUpdate = onUpdate; c.onStepComplete = onStepComplete;
+			c.onComplete = onComplete; c.onUpdate = onUpdate;
 			c.onCompleteW = onCompleteW; c.onUpdateW = onUpdateW; c.onStepCompleteW = onStepCompleteW;
 			c.onCompleteParms = onCompleteParms; c.onUpdateParms = onUpdateParms; c.onStepCompleteParms = onStepCompleteParms;
 		}
@@ -110,7 +92,6 @@ namespace Holoville.HOTween
 		public TweenParms OnComplete(TweenDelegate.TweenCallback f) { onComplete = f; return this; }
 		public TweenParms OnUpdate(TweenDelegate.TweenCallback f) { onUpdate = f; return this; }
 		public TweenParms OnUpdate(TweenDelegate.TweenCallbackWParms f, params object[] parms) { onUpdateW = f; onUpdateParms = parms; return this; }
-		public TweenParms OnStepComplete(TweenDelegate.TweenCallback f) { onStepComplete = f; return this; }
 		public TweenParms OnStepComplete(TweenDelegate.TweenCallbackWParms f, params object[] parms) { onStepCompleteW = f; onStepCompleteParms = parms; return this; }
 	}
 

@@ -18,8 +18,8 @@ namespace GooglePlayGames.BasicApi
 {
     public struct PlayGamesClientConfiguration { }
     public class PlayerStats { }
-    public enum CommonStatusCodes { Success, NetworkError, InternalError }
-    public enum ResponseStatus { Success, SuccessWithStale, InternalError, Timeout }
+    public enum CommonStatusCodes { }
+    public enum ResponseStatus { }
 }
 
 namespace GooglePlayGames.BasicApi.Events

@@ -6,8 +6,6 @@ using UnityEngine;
 public class AdManagerV3
 {
     public static float VideoSeconds = 1f;   // simulated length of a rewarded video
-    public bool running;
-    public float interstitialSkipUntil;
 
     // A 50 dp banner on a 640 dp high screen.
     public static int GetBannerHeightInPixel()
@@ -17,20 +15,17 @@ public class AdManagerV3
 
     public void Run()
     {
-        running = true;
         Debug.Log("[ads] Run");
         BannerAnchor.BannerActive = true;
     }
 
     public void Stop()
     {
-        running = false;
         Debug.Log("[ads] Stop");
     }
 
     public void SkipInterstitial(float seconds)
     {
-        interstitialSkipUntil = Time.realtimeSinceStartup + seconds;
         Debug.Log("[ads] SkipInterstitial " + seconds + " s");
     }
 

@@ -6,7 +6,7 @@ namespace PriveLio
 {
     public static class Platform
     {
-        public enum StoreType { GOOGLE, APPLE, ONESTORE }
+        public enum StoreType { GOOGLE, APPLE }
 
         public class PlatformInfo
         {
@@ -15,7 +15,6 @@ namespace PriveLio
         }
 
         static PlatformInfo info;
-        public static string RecoverPoint;
 
         public static PlatformInfo Info
         {
@@ -51,11 +50,10 @@ namespace PriveLio
 
         public static void SetRecoverPoint(string point)
         {
-            RecoverPoint = point;
             Debug.Log("[platform] SetRecoverPoint " + point);
         }
 
-        internal static void ResetStandIn() { info = null; RecoverPoint = null; }
+        internal static void ResetStandIn() { info = null; }
     }
 
     public static class NativeInterface
@@ -72,7 +70,7 @@ namespace PriveLio
 
 public class PlatformContext
 {
-    public string appID = "BlockTrianglePuzzle";
+    public string appID = "game";
     public bool isFirstRun;
 
     // The first start is the one that finds no launch mark saved.

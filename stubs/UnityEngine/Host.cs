@@ -111,8 +111,6 @@ namespace UnityEngine
             return g;
         }
 
-        public static bool Is(GameObject go) { return go != null && go.phDepth >= 0; }
-
         internal static GameObject Child(GameObject parent, string name, bool capped)
         {
             if (capped && parent.phDepth >= MaxDepth) return null;
@@ -174,7 +172,7 @@ namespace UnityEngine
         {
             if (typeof(Camera).IsAssignableFrom(t)) return true;
             foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-                if (rc.m_Type0 == typeof(Camera) || rc.m_Type1 == typeof(Camera) || rc.m_Type2 == typeof(Camera)) return true;
+                if (rc.m_Type0 == typeof(Camera)) return true;
             return false;
         }
 

@@ -32,7 +32,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return o == null ? dead : ReferenceEquals(this, o); }
         public override int GetHashCode() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -50,13 +49,6 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Engine.Clone(original, null);
-            Transform t = o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
         // The components of that type on active objects, oldest first.
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -65,7 +57,6 @@ namespace UnityEngine
                 if (!g.dead && g.activeInHierarchy) r.AddRange(g.comps.FindAll(c => !c.dead && type.IsInstanceOfType(c)));
             return r.ToArray();
         }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
         internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o.id = ++Engine.nextId; o.dead = false; return o; }
@@ -117,8 +108,7 @@ namespace UnityEngine
             type = Engine.Concrete(type);
             if (type == null || type == typeof(Transform)) return null;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && Find(req, false) == null) AddComponent(req);
+                if (Find(rc.m_Type0, false) == null) AddComponent(rc.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             comps.Add(c);
@@ -146,12 +136,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
         public T[] GetComponents<T>() { return comps.FindAll(c => c is T && !c.dead).ConvertAll(c => (T)(object)c).ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            T[] a = GetComponentsInChildren<T>(includeInactive);
-            return a.Length > 0 ? a[0] : default(T);
-        }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -165,7 +149,6 @@ namespace UnityEngine
             foreach (Transform k in g.tr.kids) if (inactive || k.go.self) Collect(k.go, r, inactive);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -183,13 +166,6 @@ namespace UnityEngine
             if (!got && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
         }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject g in Engine.objects)
-                if (!g.dead && g.name == name && g.activeInHierarchy) return g;
-            return null;
-        }
     }
 
     public class Component : Object
@@ -198,17 +174,9 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.CompareTag(t); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component

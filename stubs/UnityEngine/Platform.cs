@@ -29,39 +29,33 @@ namespace UnityEngine
         public static int frameCount { get { return frames; } }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId, tapCount;
-        public Vector2 position, deltaPosition;
-        public float deltaTime;
-        public TouchPhase phase;
+        public Vector2 position;
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6 }
+    public enum KeyCode { Escape = 27, Mouse0 = 323, Mouse1, Mouse2 }
 
     // Fed by the host between frames; presses and releases count for the next frame.
     public static class Input
     {
-        static Vector3 pos, lastPos;
+        static Vector3 pos;
         static bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-        static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
         static bool multi = true;
 
         internal static void ResetStandIn()
         {
-            pos = lastPos = Vector3.zero;
+            pos = Vector3.zero;
             held = new bool[3]; down = new bool[3]; up = new bool[3];
-            keys.Clear(); keysDown.Clear(); keysUp.Clear();
+            keys.Clear(); keysDown.Clear();
             multi = true;
         }
 
         internal static void EndFrame()
         {
             down = new bool[3]; up = new bool[3];
-            keysDown.Clear(); keysUp.Clear();
-            lastPos = pos;
+            keysDown.Clear();
         }
 
         public static void SetPointer(Vector3 screenPos, bool held, int button = 0) { pos = screenPos; SetButton(button, held); }
@@ -76,7 +70,7 @@ namespace UnityEngine
         {
             if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2) { SetButton(key - KeyCode.Mouse0, h); return; }
             if (h && keys.Add(key)) keysDown.Add(key);
-            if (!h && keys.Remove(key)) keysUp.Add(key);
+            if (!h) keys.Remove(key);
         }
 
         public static Vector3 mousePosition { get { return pos; } }
@@ -87,18 +81,13 @@ namespace UnityEngine
         static int Mouse(KeyCode k) { return k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2 ? k - KeyCode.Mouse0 : -1; }
         public static bool GetKey(KeyCode k) { int b = Mouse(k); return b >= 0 ? held[b] : keys.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { int b = Mouse(k); return b >= 0 ? down[b] : keysDown.Contains(k); }
-        public static bool GetKeyUp(KeyCode k) { int b = Mouse(k); return b >= 0 ? up[b] : keysUp.Contains(k); }
 
         // Touch 0 is the pointer while a button is held (and in the frame it is let go).
         public static int touchCount { get { return held[0] || held[1] || held[2] || up[0] || up[1] || up[2] ? 1 : 0; } }
         public static Touch GetTouch(int index)
         {
             if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
-            Touch t = new Touch { position = pos, deltaPosition = pos - lastPos, deltaTime = Time.deltaTime, tapCount = 1 };
-            bool any = held[0] || held[1] || held[2];
-            t.phase = down[0] || down[1] || down[2] ? TouchPhase.Began : !any ? TouchPhase.Ended
-                : t.deltaPosition.sqrMagnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary;
-            return t;
+            return new Touch { position = pos };
         }
     }
 
@@ -112,7 +101,7 @@ namespace UnityEngine
         public static bool fullScreen { get { return full; } set { full = value; } }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
     public enum SystemLanguage { Korean, Unknown }
 
     public class AsyncOperation : YieldInstruction
@@ -122,7 +111,6 @@ namespace UnityEngine
         public float progress { get { return prog; } }
         public bool isDone { get { return done; } }
         public bool allowSceneActivation = true;
-        public int priority;
     }
 
     public static class Application
@@ -131,7 +119,6 @@ namespace UnityEngine
         public static string loadedLevelName = "";
         internal static void ResetStandIn() { loadedLevelName = ""; frameRate = -1; }
 
-        public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get { return frameRate; } set { frameRate = value; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
@@ -143,12 +130,9 @@ namespace UnityEngine
             }
         }
 
-        // Loads at the start of the next frame.
-        public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
         // Progress climbs over a few frames, reaches 1, and the scene loads on the frame after.
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, true); }
         public static void Quit() { Host.Quit(); }
-        public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
     }
 
     // Kept in a file in $GAME_SAVE_DIR (default ./save), written on every change, read again after a reset.
@@ -200,17 +184,11 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, "i", value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, "f", value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s", value ?? ""); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { string v = Get(key, "i"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { string v = Get(key, "f"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, "s") ?? defaultValue; }
         public static bool HasKey(string key) { return D.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (D.Remove(key)) Write(); }
-        public static void DeleteAll() { D.Clear(); Write(); }
         public static void Save() { }   // every change is already written
     }
 
@@ -218,14 +196,9 @@ namespace UnityEngine
     {
         static string S(object m) { return m == null ? "Null" : m.ToString(); }
         public static void Log(object message) { Console.Out.WriteLine(S(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + S(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + S(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Host.Errors.Add(exception); Console.Error.WriteLine("Exception: " + exception); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + S(message)); }
     }
 
     public static class Handheld
@@ -242,13 +215,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class SpaceAttribute : Attribute { public float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+    public sealed class SpaceAttribute : Attribute { public float height; public SpaceAttribute(float height) { this.height = height; } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 }

@@ -89,7 +89,6 @@ namespace UnityEngine
             return t;
         }
         public void SetTexture(string name, Texture t) { props[name] = t; }
-        public Vector2 GetTextureOffset(string name) { return Get(name + ".offset", Vector2.zero); }
         public void SetTextureOffset(string name, Vector2 v) { props[name + ".offset"] = v; }
     }
 
@@ -128,23 +127,17 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
     [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
-        public TextAnchor anchor;
     }
 
     public class ParticleSystem : Component
     {
-        bool playing;
         public float startSize = 1f;
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
     }
 
     public class ParticleEmitter : Component
@@ -155,7 +148,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public Bounds bounds { get { return Renderer.WorldBounds(transform, Local); } }
         internal virtual Bounds Local { get { return new Bounds(Vector3.zero, Vector3.zero); } }
 
         // Hit test in the collider's local space; distance along the (normalized) world ray.
@@ -205,7 +197,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }

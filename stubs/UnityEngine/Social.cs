@@ -6,8 +6,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -18,8 +16,6 @@ namespace UnityEngine.SocialPlatforms.Impl
     {
         bool signedIn;
         public bool authenticated { get { return signedIn; } }
-        public string userName { get { return "LocalUser"; } }
-        public string id { get { return "0"; } }
         public void SetAuthenticated(bool value) { signedIn = value; }
         public void Authenticate(Action<bool> callback)
         {

@@ -50,7 +50,6 @@ namespace UnityEngine
 
         // Setting the parent keeps the world pose, as the engine's `parent =` does.
         public Transform parent { get { return par; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if ((object)p == (object)par) return;
@@ -73,8 +72,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { Transform t = this; while (t.par != null) t = t.par; return t; } }
-        public int childCount { get { return kids.Count; } }
-        public Transform GetChild(int index) { return kids[index]; }
         public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 
         // Finds a child by name or "a/b" path; on a placeholder a missing child is made.

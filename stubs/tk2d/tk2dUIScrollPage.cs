@@ -32,8 +32,6 @@ public class tk2dUIScrollPage : MonoBehaviour
 
 	public int PageIndex { get { return pageIndex; } }
 
-	public GameObject GetPage(int index) { return index >= 0 && index < PageCount ? Page(index) : null; }
-
 	public void GoToNextPage() { if (pageIndex + 1 < PageCount) ChangePage(pageIndex + 1, true, 0.5f); }
 	public void GoToPrevPage() { if (pageIndex > 0) ChangePage(pageIndex - 1, true, 0.5f); }
 
