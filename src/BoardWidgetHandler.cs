@@ -24,7 +24,7 @@ public class BoardWidgetHandler : MonoBehaviour, IWidget {
 			sprite.spriteName = isUp ?  "bg_block-in" : "bg_block-in_flip";
 		}
 		
-		// Only cube mode flips, with a small outline offset up or down; square and hexa overwrite
+		// Only triangle mode flips, with a small outline offset up or down; square and hexa overwrite
 		// the fill, so isUp and isEdit have no effect there.
 		if(GameMode.gameMode == GameType.TRIANGLE)
 		{

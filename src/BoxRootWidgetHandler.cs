@@ -81,7 +81,7 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 			boxWidgets[count].transform.parent			= parent.transform;
 			boxWidgets[count].transform.localPosition	= blockPos;
 			boxWidgets[count].transform.localScale		= Vector3.one * BlocksCoordinate.coordinate.coordinate.size;
-			// Only MAIN boxes carry the "_box" tag; untagged boxes have their collider shrunk to
+			// Only NORMAL boxes carry the "_box" tag; untagged boxes have their collider shrunk to
 			// zero in BoxWidgetHandler.DoDataExchange.
 			boxWidgets[count].tag						= blockType == BlockType.NORMAL ? "_box" : "Untagged";
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using PriveLio;
 using PriveLio.Diagnostics;
 
-
 /// <summary>
 /// 메인페이지에 Scene을 담당하는 핸들러. ScrollablePage 을 참고하여 Level Widget에 데이터를 설정하고, 이벤트헨들러를 사용해서 메세지를 주고 받습니다.
 /// 스테이지를 선택하여 메인 페이지에서 플레이 페이지로 전환할수 있도록 명령어를 클래스 내부에서 구현합니다.

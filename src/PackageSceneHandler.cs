@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using PriveLio.Diagnostics;
 
-
 public class PackageSceneHandler : MonoBehaviour, IGameScene, IScrollLevel, IHandlerBase, IScrollPage
 {
     #region Property

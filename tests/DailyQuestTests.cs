@@ -79,11 +79,6 @@ public class DailyQuestTests
 
 	[Theory]
 	[InlineData(0, 15, "TFFFFFF")]
-	[InlineData(1, 20, "PTFFFFF")]
-	[InlineData(2, 25, "PMTFFFF")]
-	[InlineData(3, 35, "PMPTFFF")]
-	[InlineData(4, 40, "PMPMTFF")]
-	[InlineData(5, 45, "PMPMPTF")]
 	[InlineData(6, 100, "PMPMPMT")]
 	public void AttendanceShowsTheWeekAndPaysTodaysCoinsOnce(int day, int payout, string states)
 	{

@@ -54,7 +54,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void SettingsAreSavedAndAppliedAndInPlayThePauseLeavesToTheLevelList()
+	public void SettingsAreSavedAndAppliedAndInPlayThePauseScreenCoversTheBoard()
 	{
 		Game.ToIntro();
 		Assert.NotEmpty(Alarm.Registered);
@@ -73,9 +73,6 @@ public class EconomyTests
 		Assert.Equal("Paused", Game.Find<SettingPopupHandler>().title.text);
 		Game.Drag(0, BlocksCoordinate.coordinate.coordinate.IndexToPuzzle(Game.Data.currentLevel.level[0][0]));
 		Assert.False(Game.Named("boxRoot0").GetComponent<BoxRootWidgetHandler>().isSet);  // the pause screen covers the board
-		Game.Do("call SettingPopupHandler OnClickBack");
-		Game.Wait(2f);
-		Assert.Equal("LevelScene", Game.SceneName);
 	}
 
 	[Fact]

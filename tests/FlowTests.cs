@@ -199,9 +199,12 @@ public class FlowTests
 		Game.Do("key escape", "call SettingPopupHandler OnClickBack");
 		Game.Wait(2f);
 		Assert.Equal(1, Game.Find<LevelSceneHandler>().pager.PageIndex); // the package's page kept
-		Game.Do("call LevelSceneHandler OnClick_Form_back");
+		Game.Do("key escape");  // the back key: the package list, then the intro
 		Game.Wait(2f);
 		Assert.Equal("Basic", Game.Find<PackageSceneHandler>().title1.text);
+		Game.Do("key escape");
+		Game.Wait(2f);
+		Assert.Equal("IntroScene", Game.SceneName);
 	}
 
 	// Tray piece i has the cells of the level's piece, scaled to the tray and turned by turns x 60 degrees: its
@@ -262,12 +265,15 @@ public class FlowTests
 	{
 		Game.ToIntro();
 		Game.ToRotateLevelList();
-		Game.Data.currentPackage.levels[4].record.locked = false;
 		Game.Do("call level0 OnClick_Self");
 		Game.Wait(2f);
 		Assert.Equal("RotateTutorialPopup", Game.PopupName);
-		Game.Do("key escape", "key escape", "call SettingPopupHandler OnClickBack");
-		Game.Wait(2f);
+		Data.Level level = Game.Data.currentPackage.levels[4];
+		level.record.locked = false;
+		level.SaveContext();
+		Game.Restart();  // a second start: past the daily puzzle popup, to level 5
+		Game.Do("key escape");
+		Game.ToRotateLevelList();
 		Game.Do("call level4 OnClick_Self");
 		Game.Wait(2f);
 		Assert.Null(Game.PopupName);

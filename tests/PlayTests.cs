@@ -64,7 +64,10 @@ public class PlayTests
 		Assert.Equal("PackageScene", Game.SceneName);
 		Game.Wait(3f);
 		Assert.Equal("HavingFunPopup", Game.PopupName);
-		Game.Do("key escape");
+		Game.Do("call HavingFunPopupHandler OnClickLove");  // 20: love leads to rating
+		Assert.Equal("RatePopup", Game.PopupName);
+		Game.Do("call RatePopupHandler OnClickRate");
+		Assert.True(Game.PopupName == null && Game.Data.userdata.record.isReviewed);
 
 		// Played again, the last level gives the clear popup with OK, back to the level list.
 		Game.Do("call 000.PackageWidgetHandler OnClick_Self");

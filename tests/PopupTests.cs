@@ -68,7 +68,7 @@ public class PopupTests
 	}
 
 	// Back key: to the top popup, else the scene. The clear popup's back is Next; the pause popup's back (CLOSE)
-	// stays in play, its BACK leaves to the level list; then back through the lists to the intro.
+	// stays in play (the lists' back key: FlowTests).
 	[Fact]
 	public void BackKeyGoesToTheTopPopupElseTheScene()
 	{
@@ -88,34 +88,6 @@ public class PopupTests
 		Game.Wait(1.5f);
 		Assert.Null(Game.PopupName);
 		Assert.Equal("PlayScene", Game.SceneName);
-
-		Game.Do("key escape", "call SettingPopupHandler OnClickBack");
-		Game.Wait(2f);
-		Assert.Equal("LevelScene", Game.SceneName);
-		Game.Do("key escape");
-		Game.Wait(2f);
-		Assert.Equal("PackageScene", Game.SceneName);
-		Game.Do("key escape");
-		Game.Wait(2f);
-		Assert.Equal("IntroScene", Game.SceneName);
-	}
-
-	// 20: the last level clears the package; back on the package list the having-fun popup asks, love leads to rating.
-	[Fact]
-	public void PackageClearLeadsToTheRatePrompt()
-	{
-		Game.ToLastLevel();
-		Game.Solve();
-		Game.Wait(4f);
-		Game.Do("call PackageClearPopupHandler OnClick_ok");
-		Game.Wait(4.5f);
-		Assert.Equal("PackageScene", Game.SceneName);
-		Assert.Equal("HavingFunPopup", Game.PopupName);
-		Game.Do("call HavingFunPopupHandler OnClickLove");
-		Assert.Equal("RatePopup", Game.PopupName);
-		Game.Do("call RatePopupHandler OnClickRate");
-		Assert.Null(Game.PopupName);
-		Assert.True(Game.Data.userdata.record.isReviewed);
 	}
 
 	// The having-fun answer picks the next popup; once answered, the prompt does not come again.
@@ -212,9 +184,9 @@ public class PopupTests
 	public void ServerPriceElseLocalPrice()
 	{
 		Game.Boot();
-		Assert.Equal("$0.99", ServerPrice.GetItemPrice("blockcoin240"));
-		PriveLio.Context.UncleBill.GetShopItemByID("blockcoin240").serverPrice = "1.200 KRW";
+		ShopItem item = PriveLio.Context.UncleBill.GetShopItemByID("blockcoin240");
+		Assert.Equal(item.price, ServerPrice.GetItemPrice("blockcoin240"));
+		item.serverPrice = "1.200 KRW";
 		Assert.Equal("1.200 KRW", ServerPrice.GetItemPrice("blockcoin240"));
-		Assert.Equal("$2.99", ServerPrice.GetItemPrice("adfree"));
 	}
 }

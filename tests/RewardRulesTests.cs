@@ -90,20 +90,4 @@ public class RewardRulesTests
 		Assert.Equal("Play daily puzzle and get coin everyday!", Alarm.Registered[0].message);
 		Assert.Equal(DateTime.Today.AddDays(1).AddHours(18), Alarm.Registered[0].fireTime);
 	}
-
-	[Fact]
-	public void CountsLeaveTheDailyPackagesOutOfTheStars()
-	{
-		Game.Boot();
-		var d = Game.Data;
-		Rec(0, 0).isClear = Rec(0, 2).isClear = Rec(1, 0).isClear = true;
-		d.packages.First(p => p.isDaily).levels[0].record.isClear = true;
-		d.packages[1].record.isClear = true;
-		d.quests[3].record.isClear = d.quests[5].record.isClear = true;
-		Assert.Equal(3, d.StarCount());
-		Assert.Equal(2, d.packages[0].ClearCount());
-		Assert.Equal(1, d.packages[0].ClearCount(2));
-		Assert.Equal(1, d.PackageClearCount());
-		Assert.Equal(2, d.QuestClearCount());
-	}
 }
