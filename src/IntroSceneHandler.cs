@@ -119,6 +119,17 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene {
 	/// Raises the click play event.
 	/// </summary>
 	void OnClickPlay() {
+		OpenPackageList(false);
+	}
+
+	void OnClickRotate() {
+		OpenPackageList(true);
+	}
+
+	/// <summary>
+	/// Opens the package list, the rotate packages when isRotate.
+	/// </summary>
+	void OpenPackageList(bool isRotate) {
 		BMSoundHelper.Play("se_btnclick", false, 1f);
 
 		GameMode.gameMode = GameType.TRIANGLE;
@@ -126,17 +137,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene {
 		// Play and edit always start in triangle mode with a fresh coordinate object.
 		BlocksCoordinate.coordinate = new BlockTriangleCoordinate();
 
-		Scene.ChangeTo("PackageScene", false);
-	}
-
-	void OnClickRotate() {
-		BMSoundHelper.Play("se_btnclick", false, 1f);
-
-		GameMode.gameMode = GameType.TRIANGLE;
-		GameMode.isDaily = false;
-		BlocksCoordinate.coordinate = new BlockTriangleCoordinate();
-
-		Scene.ChangeTo("PackageScene", true);
+		Scene.ChangeTo("PackageScene", isRotate);
 	}
 
 	void OnClickEdit() {
