@@ -467,8 +467,7 @@ namespace UnityEngine
                     else types.Add(t);
                 }
                 GameObject g = Placeholder.Create(types.Count > 0 ? types[0] : null, e.name);
-                if (e.tag != null) g.tag = e.tag;
-                if (e.position != null) g.transform.position = new Vector3(e.position[0], e.position[1], e.position[2]);
+                e.Apply(g);
                 for (int i = 1; i < types.Count; i++) if (g.Find(types[i], false) == null) g.AddComponent(types[i]);
             }
         }

@@ -215,7 +215,9 @@ namespace UnityEngine
 
     public static class Layout
     {
-        internal sealed class Root { public string name; public List<string> components = new List<string>(); public string tag; public float[] position; }
+        // An engine scene's root object: its name and components, placed and tagged as a field's object is.
+        internal sealed class Root : Spec { public string name = "GameObject"; public List<string> components = new List<string>(); }
+        static readonly JsonSerializerOptions Fields = new JsonSerializerOptions { IncludeFields = true };
 
         static JsonDocument doc;
         internal static void ResetStandIn() { doc = null; }
@@ -255,7 +257,7 @@ namespace UnityEngine
 
         // What the prefab holds in a plain object field ("objects" section): one of the scene's root objects, or the
         // child switched off, placed, tagged, with a box collider of that size.
-        internal sealed class Spec
+        internal class Spec
         {
             public string root, tag;
             public bool inactive;
@@ -276,7 +278,7 @@ namespace UnityEngine
             if (!Section("objects", out s)) return null;
             for (Type t = owner; t != null; t = t.BaseType)
                 if (s.TryGetProperty(t.Name + "." + field, out v))
-                    return JsonSerializer.Deserialize<Spec>(v.GetRawText(), new JsonSerializerOptions { IncludeFields = true });
+                    return JsonSerializer.Deserialize<Spec>(v.GetRawText(), Fields);
             return null;
         }
 
@@ -292,23 +294,7 @@ namespace UnityEngine
         {
             JsonElement s, sc;
             if (!Section("scenes", out s) || !s.TryGetProperty(name, out sc) || sc.ValueKind != JsonValueKind.Array) return null;
-            List<Root> r = new List<Root>();
-            foreach (JsonElement e in sc.EnumerateArray())
-            {
-                Root root = new Root();
-                JsonElement v;
-                root.name = e.TryGetProperty("name", out v) ? v.GetString() : "GameObject";
-                if (e.TryGetProperty("components", out v)) foreach (JsonElement c in v.EnumerateArray()) root.components.Add(c.GetString());
-                if (e.TryGetProperty("tag", out v)) root.tag = v.GetString();
-                if (e.TryGetProperty("position", out v))
-                {
-                    root.position = new float[3];
-                    int i = 0;
-                    foreach (JsonElement c in v.EnumerateArray()) if (i < 3) root.position[i++] = c.GetSingle();
-                }
-                r.Add(root);
-            }
-            return r;
+            return JsonSerializer.Deserialize<List<Root>>(sc.GetRawText(), Fields);
         }
     }
 }
