@@ -48,20 +48,19 @@ public class EditDrawCtrl : MonoBehaviour
         if (Input.GetKey(KeyCode.Mouse0))
         {
             Vector3 position = Vector3.zero;
-            // Pointer position is read from touch 0 while a mouse button is held.
-            position = Input.GetTouch(0).position;
+            position = Input.mousePosition;
             OnMouseLeftDrag(position);
         }
         else if (Input.GetKey(KeyCode.Mouse1))
         {
             Vector3 position = Vector3.zero;
-            position = Input.GetTouch(0).position;
+            position = Input.mousePosition;
             OnMouseRightDrag(position);
         }
         else if (Input.GetKey(KeyCode.Mouse2))
         {
             Vector3 position = Vector3.zero;
-            position = Input.GetTouch(0).position;
+            position = Input.mousePosition;
             OnMouseWhillDrag(position);
         }
     }
@@ -280,14 +279,14 @@ public class EditDrawCtrl : MonoBehaviour
         SetRandomOneBoard(new Point(pointX, pointY));
 
         // Grows from the centre by attaching to random free neighbours; when a picked tile has
-        // none, the step is retried, so a full enclosed board would loop forever.
-        for (int i = 0; i < boardcount; i++)
+        // none, the step is retried while any tile still has a free neighbour.
+        for (int i = 1; i < boardcount; i++)
         {
             int index = Random.Range(0, editInfo.Count);
             List<Point> points = GetNeighborPoints(editInfo[index].point);
             if (points.Count > 0)
                 SetRandomOneBoard(points[Random.Range(0, points.Count)]);
-            else
+            else if (editInfo.Exists(item => GetNeighborPoints(item.point).Count > 0))
                 i--;
         }
         UpdateCurrentTileCount();
@@ -336,8 +335,8 @@ public class EditDrawCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Exports a bounding-box grid: 0 tile, -2 obstacle, -1 empty; with nothing placed the width
-    /// and height come out negative.
+    /// Exports a bounding-box grid: 0 tile, -2 obstacle, -1 empty; with nothing placed the grid
+    /// is empty.
     /// </summary>
     public int[][] GetBoard()
     {
@@ -400,8 +399,8 @@ public class EditDrawCtrl : MonoBehaviour
         }
 
         // Stored so DebugBoard can print the last exported grid.
-        width = _maxx - _minx + 1;
-        height = _maxy - _miny + 1;
+        width = Mathf.Max(0, _maxx - _minx + 1);
+        height = Mathf.Max(0, _maxy - _miny + 1);
 
         board = new int[width][];
 

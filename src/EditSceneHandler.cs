@@ -426,6 +426,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene {
 
 		generator.Delete(conditions.packageName, index - 1);
 		LoadPackage(conditions.packageName);
+		if (editPackage.levels.Length == 0) return;
 		// After deleting the last level, show the new last one instead of reading past the end,
 		// e.g. deleting 5 of 5 shows level 4.
 		if (editPackage.levels.Length - 1 < index - 1)

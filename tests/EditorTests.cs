@@ -68,6 +68,7 @@ public class EditorTests : IDisposable
 		Game.ToIntro();
 		Game.Do("call IntroSceneHandler OnClickEdit", "wait 2", "call EditSceneHandler OnClickEdit");
 		Assert.Equal("EditScene", Game.SceneName);
+		Assert.Empty(Game.Find<EditDrawCtrl>().GetBoard());  // nothing drawn yet
 
 		// Left button: two rows of triangles x 5..11; (5, 4) as well.
 		Game.Do(Cell("down", 5, 2));
@@ -95,6 +96,20 @@ public class EditorTests : IDisposable
 		Assert.True(level.isReverse);
 		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 7, 8, 9, 10, 11, 12 }, level.level.SelectMany(p => p).Select(c => (int)c).OrderBy(c => c));
 		Assert.Equal(new byte[] { 6, 13 }, level.hinder);
+		// Deleting the only level leaves an empty package.
+		Game.Do("set EditLevelConditions packageName EdTest");
+		Game.Find<EditLevelConditions>().DeleteLevel(1);
+		Assert.Empty(Read("EdTest"));
+		Write("EdTest", level);
+
+		// A random board of 2 x 3 tiles, then one of more tiles than the 13 x 7 grid holds: it fills the grid.
+		Game.Do("set EditLevelConditions minBlockTile 2", "set EditLevelConditions maxBlockTile 2", "call EditLevelConditions LoadRandomDraw");
+		Assert.Equal("Tile : 6", Game.Find<EditSceneHandler>().currentTileCount.text);
+		Game.Do("set EditLevelConditions blockCount 60");
+		var fill = new System.Threading.Thread(() => Game.Find<EditLevelConditions>().LoadRandomDraw()) { IsBackground = true };
+		fill.Start();
+		Assert.True(fill.Join(20000));  // a full grid ends the fill
+		Assert.Equal("Tile : 91", Game.Find<EditSceneHandler>().currentTileCount.text);
 
 		// As a package of the game it loads in PlayScene and clears.
 		string root = Path.Combine(dataDir, "Root.json");

@@ -29,11 +29,6 @@ namespace UnityEngine
         public static int frameCount { get { return frames; } }
     }
 
-    public struct Touch
-    {
-        public Vector2 position;
-    }
-
     public enum KeyCode { Escape = 27, Mouse0 = 323, Mouse1, Mouse2 }
 
     // Fed by the host between frames; presses and releases count for the next frame.
@@ -81,14 +76,6 @@ namespace UnityEngine
         static int Mouse(KeyCode k) { return k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2 ? k - KeyCode.Mouse0 : -1; }
         public static bool GetKey(KeyCode k) { int b = Mouse(k); return b >= 0 ? held[b] : keys.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { int b = Mouse(k); return b >= 0 ? down[b] : keysDown.Contains(k); }
-
-        // Touch 0 is the pointer while a button is held (and in the frame it is let go).
-        public static int touchCount { get { return held[0] || held[1] || held[2] || up[0] || up[1] || up[2] ? 1 : 0; } }
-        public static Touch GetTouch(int index)
-        {
-            if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
-            return new Touch { position = pos };
-        }
     }
 
     public static class Screen
