@@ -25,7 +25,7 @@ public static class BlockAlarm {
 			return true;
 
 		if ( (System.DateTime.Now - System.DateTime.Parse(sRewardStart)).Days < 7 )
-			if ( (System.DateTime.Now - System.DateTime.Parse(sRewardTime)).Days > 0 )
+			if ( (System.DateTime.Parse(sRewardTime) - System.DateTime.Parse(sRewardStart)).Days < (System.DateTime.Now - System.DateTime.Parse(sRewardStart)).Days )
 				return true;
 
 		return false;
@@ -58,9 +58,11 @@ public static class BlockAlarm {
 
 		// 현재 받을 수 있는 Reward 날짜를 알아야함
 		int			iReceivedDay	=	-1;
-		// The first empty REWARD_i slot is the next reward day; if all 7 are filled, no reminder
-		// is set.
-		for (int i=0; i<7; i++)
+		// The first empty REWARD_i slot from today's day index on is the next reward day; if none
+		// is left, no reminder is set.
+		string		sRewardStart	=	PlayerPrefs.GetString("REWARD_START", "NONE");
+		int			iToday			=	sRewardStart.Equals("NONE") ? 0 : (DateTime.Now - DateTime.Parse(sRewardStart)).Days;
+		for (int i=iToday; i<7; i++)
 		{
 			string	sRewardDay	=	PlayerPrefs.GetString("REWARD_"+i, "NONE");
 			if ( sRewardDay.Equals("NONE") )

@@ -191,7 +191,7 @@ public class BoxWidgetHandler : MonoBehaviour, IWidget
 	}
 		
 	/// <summary>
-	/// Only MAIN boxes have a subBoxWidget, so other types return first to avoid a null reference.
+	/// Only NORMAL boxes have a subBoxWidget, so other types return first to avoid a null reference.
 	/// </summary>
 	public void SetOutline (bool isSet)
 	{

@@ -718,6 +718,7 @@ public class PuzzleCtrl : MonoBehaviour
         // A piece still playing its return tween cannot be grabbed.
         if ( !currentRoot.isPermitClick )
         {
+            currentBox = null;
             currentRoot = null;
             currentShadowRoot = null;
             currentInitRoot = null;

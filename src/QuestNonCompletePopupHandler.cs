@@ -46,11 +46,11 @@ public class QuestNonCompletePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBa
 			string[] splitAction = quest.action.Split(',');
 			if (splitAction[0].Equals("Scene") && splitAction[1].Equals("LevelScene"))
             {
-				// The name is compared without trimming, unlike the lookup in QuestPopupHandler;
-				// if nothing matches, FindIndex returns -1 and the indexing below throws.
+				// The name is compared trimmed, as in QuestPopupHandler; if nothing matches,
+				// FindIndex returns -1 and the indexing below throws.
 				int packageIndex = System.Array.FindIndex(DataContainer<Root>.Data.packages,
                     delegate (Package package) {
-                            return package.name.Equals(splitAction[2]);
+                            return package.name.Equals(splitAction[2].Trim());
                 });
 				if (DataContainer<Root>.Data.packages[packageIndex].isRotateMode) {
 					if (DataContainer<Root>.Data.userdata.record.isRotateLocked) { 

@@ -61,7 +61,7 @@ public class tk2dUIChildColorUpDown : MonoBehaviour
 		{
 			ColorTextMesh colorText = new ColorTextMesh();
 			colorText.textMesh = text;
-			colorText.upColor = text.color;
+			colorText.upColor = text.GetComponent<Renderer>().material.color;
 			textMeshs.Add(colorText);
 		}
 	}

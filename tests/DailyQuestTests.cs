@@ -121,7 +121,10 @@ public class DailyQuestTests
 		Game.Wait(4f);
 		Assert.Equal(coins + 15, Game.Coins);
 		Assert.EndsWith("010.N 001.F 008.F", list());
-		Game.Do("call 006.QuestNonCompleteWidgetHandler OnClick_Self", "call QuestNonCompletePopupHandler OnClickGoNow");
+		Game.Data.quests[6].action = "Scene,LevelScene, Basic2";  // a space after the comma
+		Game.Do("call 006.QuestNonCompleteWidgetHandler OnClick_Self");
+		Assert.True(Game.Find<QuestNonCompletePopupHandler>().btnGoNow.activeSelf);
+		Game.Do("call QuestNonCompletePopupHandler OnClickGoNow");
 		Game.Wait(2f);
 		Assert.Equal("LevelScene", Game.SceneName);
 		Assert.Equal("Basic2", Game.Data.currentPackage.name);

@@ -16,7 +16,11 @@ public class PlayTests
 		BoxRootWidgetHandler root = Game.Named("boxRoot0").GetComponent<BoxRootWidgetHandler>();
 		Vector3 home = root.transform.position;
 		Game.Drag(0, new Point(level.width + 2, 0));
+		// A press on it while it flies back lifts nothing, nor does a later press on an empty spot.
+		Vector3 flying = Camera.main.WorldToScreenPoint(root.boxWidgets[0].transform.position);
+		Game.Do($"down {(int)flying.x} {(int)flying.y}", $"up {(int)flying.x} {(int)flying.y}");
 		Game.Wait(0.5f);
+		Game.Do("down 20 20", "up 20 20");
 		Assert.True(!root.isSet && (home - root.transform.position).magnitude < 0.01f);
 		// The tray keeps the pieces apart; the board clears when its last cell is filled, not before.
 		Point[][] tray = Enumerable.Range(0, level.level.Length).Select(i => Game.Named("boxRoot" + i).GetComponent<BoxRootWidgetHandler>().points.ToArray()).ToArray();

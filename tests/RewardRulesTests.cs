@@ -68,6 +68,10 @@ public class RewardRulesTests
 		Assert.False(BlockAlarm.IsValidDailyReward());
 		week(3, 1);
 		Assert.True(BlockAlarm.IsValidDailyReward());
+		// Taken late on day 1, two hours ago; today is day 2.
+		PlayerPrefs.SetString("REWARD_START", DateTime.Now.AddDays(-2).AddHours(-1).ToString());
+		PlayerPrefs.SetString("REWARD_TIME", DateTime.Now.AddHours(-2).ToString());
+		Assert.True(BlockAlarm.IsValidDailyReward());
 		week(7, 1);
 		Assert.False(BlockAlarm.IsValidDailyReward());
 		string[] left = { "It has just started!", "Only 6 days left!", "Only 5 days left!", "Only 4 days left!", "Only 3 days left!", "Only 2 days left!", "It ends today!" };

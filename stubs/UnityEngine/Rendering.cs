@@ -131,7 +131,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class ParticleSystem : Component
