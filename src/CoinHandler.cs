@@ -36,6 +36,7 @@ public class CoinHandler : MonoBehaviour, IWidget
 	public void DoDataExchange ()
 	{
 		float duration						= 1.0f;
+		gameObject.transform.localScale		= Vector3.one * scale;
 		Sequence sq							= new Sequence (new SequenceParms ()
 															.OnComplete (delegate 
 		{

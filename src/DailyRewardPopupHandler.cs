@@ -72,6 +72,7 @@ public class DailyRewardPopupHandler : MonoBehaviour, IPopupWnd
         for (int i = 0; i < boxs.Length; i++)
         {
             boxs[i].gameObject.SetActive(true);
+            boxs[i].transform.localScale = Vector3.one;
             hints[i].gameObject.SetActive(false);
             items[i].gameObject.transform.localScale = Vector3.one;
         }

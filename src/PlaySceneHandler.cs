@@ -518,6 +518,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                     ShowSettingPopup();
                 }
             }
+            isVideoAdsQuit = false;
         }
     }
 
@@ -550,8 +551,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 }
             }
         });
-        // The flag is reset on every settings request, so only the first resume after an ad is
-        // skipped.
+        // The flag is reset on every settings request and on every resume, so only the first
+        // resume after an ad is skipped.
         isVideoAdsQuit = false;
     }
 
