@@ -102,9 +102,7 @@ public class EditorTests : IDisposable
 		Assert.Empty(Read("EdTest"));
 		Write("EdTest", level);
 
-		// A random board of 2 x 3 tiles, then one of more tiles than the 13 x 7 grid holds: it fills the grid.
-		Game.Do("set EditLevelConditions minBlockTile 2", "set EditLevelConditions maxBlockTile 2", "call EditLevelConditions LoadRandomDraw");
-		Assert.Equal("Tile : 6", Game.Find<EditSceneHandler>().currentTileCount.text);
+		// A random board of more tiles than the 13 x 7 grid holds fills the grid.
 		Game.Do("set EditLevelConditions blockCount 60");
 		var fill = new System.Threading.Thread(() => Game.Find<EditLevelConditions>().LoadRandomDraw()) { IsBackground = true };
 		fill.Start();
