@@ -24,8 +24,9 @@ public static class BlockAlarm {
 		if (sRewardTime.Equals("NONE") )
 			return true;
 
-		if ( (System.DateTime.Now - System.DateTime.Parse(sRewardStart)).Days < 7 )
-			if ( (System.DateTime.Parse(sRewardTime) - System.DateTime.Parse(sRewardStart)).Days < (System.DateTime.Now - System.DateTime.Parse(sRewardStart)).Days )
+		System.DateTime	tRewardStart	=	System.DateTime.Parse(sRewardStart);
+		if ( (System.DateTime.Now - tRewardStart).Days < 7 )
+			if ( (System.DateTime.Parse(sRewardTime) - tRewardStart).Days < (System.DateTime.Now - tRewardStart).Days )
 				return true;
 
 		return false;
