@@ -19,7 +19,7 @@ public class BGStretch : MonoBehaviour
 		Texture		t	=	GetComponent< Renderer >().sharedMaterial.mainTexture;
 		Rect rect		=	cam.ScreenExtents;
 		
-		float imageAspect	=	((float) t.width) / ((float) t.height);
+		float imageAspect	=	((float) t.width) / t.height;
 		float screenAspect	=	rect.width / rect.height;
 		
 		// An image wider than the screen is fitted to height and cropped at the sides, otherwise

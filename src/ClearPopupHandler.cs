@@ -74,11 +74,11 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
                 // On a first clear the count already includes this level, so it starts one level
                 // lower and the animation raises it. E.g. 5 of 20 cleared shows 20.0% and animates
                 // to 25.0%.
-                percent.text = string.Format("{0:F1}%", (float)(DataContainer<Root>.Data.currentPackage.ClearCount(-1) - 1) / (float)DataContainer<Root>.Data.currentPackage.levels.Length * 100f);
+                percent.text = string.Format("{0:F1}%", (float)(DataContainer<Root>.Data.currentPackage.ClearCount(-1) - 1) / DataContainer<Root>.Data.currentPackage.levels.Length * 100f);
             }
             else
             {
-                percent.text = string.Format("{0:F1}%", (float)DataContainer<Root>.Data.currentPackage.ClearCount(-1) / (float)DataContainer<Root>.Data.currentPackage.levels.Length * 100f);
+                percent.text = string.Format("{0:F1}%", (float)DataContainer<Root>.Data.currentPackage.ClearCount(-1) / DataContainer<Root>.Data.currentPackage.levels.Length * 100f);
             }
         }
         percent.Commit();
@@ -147,11 +147,11 @@ public class ClearPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 	
         if (isFirstClear) 
         { 
-            animationPercent = (float)(DataContainer<Root>.Data.currentPackage.ClearCount(-1) - 1) / (float)DataContainer<Root>.Data.currentPackage.levels.Length * 100f;
-            float targetPercent = (float)DataContainer<Root>.Data.currentPackage.ClearCount(-1) / (float)DataContainer<Root>.Data.currentPackage.levels.Length * 100f;
+            animationPercent = (float)(DataContainer<Root>.Data.currentPackage.ClearCount(-1) - 1) / DataContainer<Root>.Data.currentPackage.levels.Length * 100f;
+            float targetPercent = (float)DataContainer<Root>.Data.currentPackage.ClearCount(-1) / DataContainer<Root>.Data.currentPackage.levels.Length * 100f;
             // HOTween sets animationPercent by name, so it must stay a public field with this
             // exact name.
-            HOTween.To(this, 1f, new TweenParms().Prop("animationPercent", targetPercent).OnUpdate((TweenDelegate.TweenCallback)OnPercentUpdateCallback));
+            HOTween.To(this, 1f, new TweenParms().Prop("animationPercent", targetPercent).OnUpdate(OnPercentUpdateCallback));
         }
     }
 

@@ -49,8 +49,7 @@ public class Director : SingletonMonoBehaviour<Director> {
             var adManager = Context.AdManager;
             adManager.Run();
 
-            string resumeAdUnitId = string.Empty;
-			resumeAdUnitId = "YOUR_ADMOB_RESUME_AD_UNIT_ID";
+            string resumeAdUnitId = "YOUR_ADMOB_RESUME_AD_UNIT_ID";
 
             ResumeAdManager.Initialize(gameObject, resumeAdUnitId);
             // On first run the interstitial is held back for 120 seconds.
@@ -183,7 +182,6 @@ public class Director : SingletonMonoBehaviour<Director> {
     public void UnhandledExceptionEventHandler(System.Object sender, UnhandledExceptionEventArgs args)
     {
         object e = args.ExceptionObject;
-        Type type = e.GetType();
         string log = e.ToString();
         if (string.IsNullOrEmpty(log))
             return;

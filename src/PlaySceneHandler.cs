@@ -159,7 +159,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         resetCount = 0;
         loadTime = Time.time;
 
-        int countByOnePage = 20;
+        int countByOnePage = LevelSceneHandler.group;
         // 20 levels fit on one page. For example, level index 45 is on page 2.
         DataContainer<Data.Root>.Data.currentPackage.record.page = DataContainer<Data.Root>.Data.currentLevel.num / countByOnePage;
         DataContainer<Data.Root>.Data.currentPackage.SaveContext();
@@ -266,8 +266,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         // was actually applied.
         if (PriveLio.Wallet.GetItemCount("blockcoin") >= 25)
         {
-            bool result = this.puzzleCtrl.UseHint();
-            if (result == true)
+            if (this.puzzleCtrl.UseHint() == true)
             {
                 // 코인 제차감
                 PriveLio.Wallet.Use("blockcoin", 25, null);

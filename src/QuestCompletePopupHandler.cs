@@ -73,8 +73,7 @@ public class QuestCompletePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 			this.quest = args[1] as Quest;
 			this.message1.text = string.Format("Completed the \"{0}\" Quest", this.quest.title);
 			this.message1.Commit();
-			string plural = this.quest.rewardCount > 1 ? this.quest.rewardCount + " Coins" : this.quest.rewardCount + " Coin";
-			this.message3.text = plural;
+			this.message3.text = this.quest.rewardCount > 1 ? this.quest.rewardCount + " Coins" : this.quest.rewardCount + " Coin";
 			this.message3.Commit();
 			// The coin balance is captured here, before OnClickOk adds the reward.
 			animationCount = PriveLio.Wallet.GetItemCount("blockcoin");
@@ -89,21 +88,20 @@ public class QuestCompletePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 
             this.message1.text = string.Format("Completed the {0} Quests", this.quests.Length);
             this.message1.Commit();
-            int testCount = 0;
+            int totalReward = 0;
             for (int i = 0; i < this.quests.Length; i++)
-                testCount += this.quests[i].data.rewardCount;
+                totalReward += this.quests[i].data.rewardCount;
             // The sum of all rewards decides singular or plural, e.g. rewards 1 and 2 give "3
             // Coins", a single reward of 1 gives "1 Coin".
-            string _plural = testCount > 1 ? testCount + " Coins" : testCount + " Coin";
-			this.message3.text = _plural;
+			this.message3.text = totalReward > 1 ? totalReward + " Coins" : totalReward + " Coin";
 			this.message3.Commit();
 			animationCount = PriveLio.Wallet.GetItemCount("blockcoin");
-			this.hintAnimationText.text = "x" + testCount;
+			this.hintAnimationText.text = "x" + totalReward;
 			this.hintAnimationText.Commit();
             // All quests are paid under the first quest's reward name, so an empty array throws
             // here, and mixed reward names would all be credited as this one.
             this.rewardName = this.quests[0].data.reward;
-            this.rewardCount = testCount;
+            this.rewardCount = totalReward;
 		}
 		
 		StartCoroutine(coClearPopupAnimation());

@@ -298,11 +298,11 @@ public class QuestPopupHandler : MonoBehaviour, IPopupWnd, IScrollLevel, IHandle
 		if (splitedSuccess.Length < 1)
 			return 1;
 		
-		int test = 0;
-		if (int.TryParse(splitedSuccess[0],out test) == false)
+		int progress = 0;
+		if (int.TryParse(splitedSuccess[0],out progress) == false)
 			return 1;
         
-		return test == 0 ? 1 : 2;
+		return progress == 0 ? 1 : 2;
 	}
 
     private void OnClick_Form_back()

@@ -124,7 +124,7 @@ public static class QuestReporter
 					Package package = DataContainer<Data.Root>.Data.currentPackage;
 					float quest_Condition = Convert.ToSingle(splitCleartarget[2]);
 
-					int index = 0;
+					int successCount = 0;
 					for(int j=0;j<package.levels.Length;j++)
 					{
 						// Only the unbroken run of cleared levels from the start counts. The first
@@ -135,11 +135,11 @@ public static class QuestReporter
 						// 30, times 25, 40 and 30 give 2.
 						if(quest_Condition >= package.levels[j].record.playTime)
 						{
-							index++;
+							successCount++;
 						}
 					}
 
-					if(index >= Convert.ToInt32(splitCleartarget[1]))
+					if(successCount >= Convert.ToInt32(splitCleartarget[1]))
 					{
 						DataContainer<Data.Root>.Data.quests[i].record.isClear = true;
 						DataContainer<Data.Root>.Data.quests[i].SaveContext();
