@@ -29,7 +29,7 @@ public class AnimateBlink : MonoBehaviour
 		{
 			// A new pause between delayMin and delayMax each cycle keeps several blinkers from
 			// firing in step.
-			float	delay = (float) Random.Range(delayMin, delayMax);	
+			float	delay = Random.Range(delayMin, delayMax);	
 			yield return new WaitForSeconds(delay);
 
 			gameObject.Blink2( 1, freq, 1f );

@@ -105,12 +105,10 @@ public class CheckVaildInitPosition
 		
 		Point point = new Point( gapPoint.x, gapPoint.y);
 
-		int findIndex = boardInfos.FindIndex ( ( BoardInfo item ) =>
+		return boardInfos.FindIndex ( ( BoardInfo item ) =>
         {
 			return item.point == point;
         });
-
-		return findIndex;
     }
 
     /// <summary>
@@ -164,8 +162,6 @@ public class CheckVaildInitPosition
 	/// </summary>
 	public Point PixBlockPosition( List<BoardInfo> boardInfos )
 	{
-		Point p = new Point(-100, -100);
-
 		for (int y = 0; y < BlocksCoordinate.coordinate.initCoordinate.height; y++)
 		{
 			for (int x = 0; x < BlocksCoordinate.coordinate.initCoordinate.width; x++ )
@@ -177,7 +173,7 @@ public class CheckVaildInitPosition
 			}
 		}
 		
-		return p;
+		return new Point(-100, -100);
 	}
 
     private List<Point> GetNeighborPoints( Point point )
@@ -203,9 +199,9 @@ public class CheckVaildInitPosition
 
 		// point is a tray point, where an even x+y points up whatever the level's isReverse (the
 		// root was matched to it), as in BoxRootWidgetHandler.GetNeighborPoints.
-		bool isCheck = ( point.x + point.y ) % 2 == 0 ? true : false;
+		bool isUpCell = ( point.x + point.y ) % 2 == 0 ? true : false;
 
-        if ( isCheck )
+        if ( isUpCell )
         {
             points.Add(new Point(point.x - 2, point.y - 1));
             points.Add(new Point(point.x + 2, point.y - 1));

@@ -52,17 +52,17 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 		for (int i = 0; i < subBlock.Length; i++)
 		{
 			Point point = BlocksCoordinate.coordinate.coordinate.IndexToPuzzle (subBlock[i]);
-			bool isPuzzle = false;
+			bool isUp = false;
 
 			// On triangle boards a cell points up or down by the parity of x+y; a reversed piece
 			// flips that rule. For example (2,1) is up only when reversed.
 			if (_isReverse)
 			{
-				isPuzzle = (point.x + point.y) % 2 != 0 ? true : false;
+				isUp = (point.x + point.y) % 2 != 0 ? true : false;
 			}
 			else
 			{
-				isPuzzle = (point.x + point.y) % 2 == 0 ? true : false;
+				isUp = (point.x + point.y) % 2 == 0 ? true : false;
 			}
 
 			var blockPos = BlocksCoordinate.coordinate.coordinate.PuzzleToWorld(point.x, point.y);
@@ -85,7 +85,7 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 			// zero in BoxWidgetHandler.DoDataExchange.
 			boxWidgets[count].tag						= blockType == BlockType.NORMAL ? "_box" : "Untagged";
 
-			boxWidgets[count].SetData (colorIndex, isPuzzle, blockType);
+			boxWidgets[count].SetData (colorIndex, isUp, blockType);
 			
 			boxWidgets[count].transform.parent			= transform;
 			
@@ -209,9 +209,9 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 				}
 
 				
-				for (int index2 = 0; index2 < neighborPoints.Count; index2++)
+				for (int j = 0; j < neighborPoints.Count; j++)
 				{
-					Point neighborPoint = neighborPoints[index2];
+					Point neighborPoint = neighborPoints[j];
 					int neighborIndex = boardInfos.FindIndex(item => item.point == neighborPoint);
 
 					if(neighborIndex >= 0)
@@ -248,9 +248,9 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 		points.Add(new Point(point.x + 1, point.y - 1));
 		points.Add(new Point(point.x + 1, point.y + 1));
 
-		bool isNeighbor = (point.x + point.y) % 2 == 0 ? true : false;
+		bool isUp = (point.x + point.y) % 2 == 0 ? true : false;
 
-		if (isNeighbor)
+		if (isUp)
 		{
 			points.Add(new Point(point.x - 2, point.y - 1));
 			points.Add(new Point(point.x + 2, point.y - 1));
@@ -399,9 +399,7 @@ public class BoxRootWidgetHandler : MonoBehaviour, IWidget
 		}
 
 		Point point						= new Point (gapPoint.x, gapPoint.y);
-		int boardindex					= boardInfos.FindIndex (item => item.point == point);
-		
-		return boardindex;
+		return boardInfos.FindIndex (item => item.point == point);
 	}
 	
 	public void SetOutline (bool isShow)

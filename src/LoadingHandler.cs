@@ -39,7 +39,7 @@ public class LoadingHandler : MonoBehaviour {
 
         Rect screenExtents = cam.ScreenExtents;
 
-        float imageAspect = (float)texture.width / (float)texture.height;
+        float imageAspect = (float)texture.width / texture.height;
         float cameraAspect = screenExtents.width / screenExtents.height;
 
         if (imageAspect > cameraAspect)

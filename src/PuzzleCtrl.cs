@@ -173,8 +173,7 @@ public class PuzzleCtrl : MonoBehaviour
                 bi.index = -1;
                 // Tray cells alternate up/down by checkerboard parity. Cell (0,0) points up and
                 // (1,0) points down.
-                bool isUp = (i + j) % 2 == 0 ? true : false;
-                bi.isUp = isUp;
+                bi.isUp = (i + j) % 2 == 0 ? true : false;
                 initInfos.Add(bi);
             }
         }
@@ -264,8 +263,7 @@ public class PuzzleCtrl : MonoBehaviour
                 BoardInfo ip = new BoardInfo();
                 ip.point = new Point(i, j);
                 ip.index = -1;
-                bool isUp = (i + j) % 2 == 0 ? true : false;
-                ip.isUp = isUp;
+                ip.isUp = (i + j) % 2 == 0 ? true : false;
                 initInfos.Add(ip);
             }
         }
@@ -316,7 +314,7 @@ public class PuzzleCtrl : MonoBehaviour
     }
     /// <summary>
     /// Shifts this controller vertically so the midpoint of the board and hinder rows sits at its
-    /// own position. For example, rows spanning y from -1 to 3 relative to it give yy = 1, and the
+    /// own position. For example, rows spanning y from -1 to 3 relative to it give offsetY = 1, and the
     /// board moves down by 1.
     /// </summary>
     private void GeneratePosition()
@@ -346,8 +344,8 @@ public class PuzzleCtrl : MonoBehaviour
                 maxY = hinderWidgets[i].transform.position.y;
             }
         }
-        float yy = ((minY - this.transform.position.y) + (maxY - this.transform.position.y)) / 2;
-        this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y - yy, this.transform.localPosition.z);
+        float offsetY = ((minY - this.transform.position.y) + (maxY - this.transform.position.y)) / 2;
+        this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y - offsetY, this.transform.localPosition.z);
     }
     /// <summary>
     /// Builds the normal, shadow and init roots for every piece in level, and hint roots only for
@@ -355,19 +353,19 @@ public class PuzzleCtrl : MonoBehaviour
     /// </summary>
     private void GenerateBlock(bool isReply)
     {
-        // A seeded shuffle from currentlevel.num gives each piece a shuffled order value aa[i].
+        // A seeded shuffle from currentlevel.num gives each piece a shuffled colour index colorIndices[i].
         // The same level number always yields the same assignment.
         List<int> randomPosition = new List<int>();
         for (int i = 0; i < currentlevel.level.Length; i++)
         {
             randomPosition.Add(i);
         }
-        List<int> aa = new List<int>();
+        List<int> colorIndices = new List<int>();
         System.Random rand = new System.Random(currentlevel.num);
         while (randomPosition.Count > 0)
         {
             int index = rand.Next(0, randomPosition.Count);
-            aa.Add(randomPosition[index]);
+            colorIndices.Add(randomPosition[index]);
             randomPosition.RemoveAt(index);
         }
 
@@ -392,7 +390,7 @@ public class PuzzleCtrl : MonoBehaviour
             boxRootWidgets[i].transform.localPosition = pos;
             boxRootWidgets[i].name = "boxRoot" + i;
             boxRootWidgets[i].transform.localScale = Vector3.one;
-            boxRootWidgets[i].SetData(this.gameObject, currentlevel.level[i], i, aa[i], currentlevel.isReverse, BlockType.NORMAL);
+            boxRootWidgets[i].SetData(this.gameObject, currentlevel.level[i], i, colorIndices[i], currentlevel.isReverse, BlockType.NORMAL);
             // SetData runs at unit scale first, and only then is the root scaled down to tray
             // size, by the ratio of tray size to board size.
             boxRootWidgets[i].transform.localScale = Vector3.one * BlocksCoordinate.coordinate.initCoordinate.size / BlocksCoordinate.coordinate.coordinate.size;
@@ -401,7 +399,7 @@ public class PuzzleCtrl : MonoBehaviour
             boxShadowRootWidgets[i].transform.localPosition = pos;
             boxShadowRootWidgets[i].name = "boxShadowRoot" + i;
             boxShadowRootWidgets[i].transform.localScale = Vector3.one;
-            boxShadowRootWidgets[i].SetData(this.gameObject, currentlevel.level[i], i, aa[i], currentlevel.isReverse, BlockType.SHADOW);
+            boxShadowRootWidgets[i].SetData(this.gameObject, currentlevel.level[i], i, colorIndices[i], currentlevel.isReverse, BlockType.SHADOW);
             boxShadowRootWidgets[i].transform.localScale = Vector3.one * BlocksCoordinate.coordinate.initCoordinate.size / BlocksCoordinate.coordinate.coordinate.size;           
             boxShadowRootWidgets[i].gameObject.SetActive(false);
 
@@ -412,7 +410,7 @@ public class PuzzleCtrl : MonoBehaviour
             boxInitRootWidgets[i].transform.localPosition = pos;
             boxInitRootWidgets[i].name = "boxInitRoot" + i;
             boxInitRootWidgets[i].transform.localScale = Vector3.one;
-            boxInitRootWidgets[i].SetData(this.gameObject, currentlevel.level[i], i, aa[i], currentlevel.isReverse, BlockType.INIT);
+            boxInitRootWidgets[i].SetData(this.gameObject, currentlevel.level[i], i, colorIndices[i], currentlevel.isReverse, BlockType.INIT);
             boxInitRootWidgets[i].transform.localScale = Vector3.one * BlocksCoordinate.coordinate.initCoordinate.size / BlocksCoordinate.coordinate.coordinate.size;
 
             // Pieces past blockcount exist in the tray but get no hint root.
@@ -431,7 +429,7 @@ public class PuzzleCtrl : MonoBehaviour
                 boxHintRootWidgets[i].transform.localPosition = pos;
                 boxHintRootWidgets[i].name = "boxHintRoot" + i;
                 boxHintRootWidgets[i].transform.localScale = Vector3.one;
-                boxHintRootWidgets[i].SetData(this.gameObject, currentlevel.level[i], i, aa[i], currentlevel.isReverse, BlockType.HINT);
+                boxHintRootWidgets[i].SetData(this.gameObject, currentlevel.level[i], i, colorIndices[i], currentlevel.isReverse, BlockType.HINT);
                 boxHintRootWidgets[i].gameObject.SetActive(false);
                 if (boxHintRootWidgets[i].gameObject.GetComponent<HintAnimation>() == null)
                 {
@@ -522,10 +520,10 @@ public class PuzzleCtrl : MonoBehaviour
             }
         }
         // Offsets the tray so the bounding box of all cells is centred on initPoint. With cells
-        // spanning x from -2 to 4, xx = 1 and the tray shifts left by 1.
-        float xx = ((minX - initPoint.transform.position.x) + (maxX - initPoint.transform.position.x)) / 2;
-        float yy = ((minY - initPoint.transform.position.y) + (maxY - initPoint.transform.position.y)) / 2;
-        initPoint.transform.localPosition = new Vector3(initPoint.transform.localPosition.x - xx, initPoint.transform.localPosition.y - yy, 0f);
+        // spanning x from -2 to 4, offsetX = 1 and the tray shifts left by 1.
+        float offsetX = ((minX - initPoint.transform.position.x) + (maxX - initPoint.transform.position.x)) / 2;
+        float offsetY = ((minY - initPoint.transform.position.y) + (maxY - initPoint.transform.position.y)) / 2;
+        initPoint.transform.localPosition = new Vector3(initPoint.transform.localPosition.x - offsetX, initPoint.transform.localPosition.y - offsetY, 0f);
 
         // The roots are reparented only after centring, so they first move along with initPoint
         // and then keep their world positions.
@@ -750,11 +748,11 @@ public class PuzzleCtrl : MonoBehaviour
 
             clickObject.transform.position = clickWorldPos;
             currentRoot.transform.localScale = Vector3.one;
-            Vector3 pp = GetBound(currentRoot).center - clickWorldPos;
+            Vector3 offset = GetBound(currentRoot).center - clickWorldPos;
             // The piece is placed so its lowest edge sits one unit above the finger, and is
             // centred in x.
-            pp.y = GetBound(currentRoot).min.y - clickWorldPos.y - 1f;
-            currentRoot.transform.localPosition = currentRoot.transform.localPosition - pp;
+            offset.y = GetBound(currentRoot).min.y - clickWorldPos.y - 1f;
+            currentRoot.transform.localPosition = currentRoot.transform.localPosition - offset;
         }
         else
         {
@@ -807,10 +805,10 @@ public class PuzzleCtrl : MonoBehaviour
 
             clickObject.transform.position = clickWorldPos;
             currentRoot.transform.localScale = Vector3.one;
-            Vector3 pp = GetBound(currentRoot).center - clickWorldPos;
+            Vector3 offset = GetBound(currentRoot).center - clickWorldPos;
 
-            pp.y = GetBound(currentRoot).min.y - clickWorldPos.y - 1f;
-            currentRoot.transform.localPosition = currentRoot.transform.localPosition - pp;
+            offset.y = GetBound(currentRoot).min.y - clickWorldPos.y - 1f;
+            currentRoot.transform.localPosition = currentRoot.transform.localPosition - offset;
 
             isRotate = false;
         }
@@ -830,10 +828,10 @@ public class PuzzleCtrl : MonoBehaviour
         {
             Point diff = (Point)lastFixedShadowPoint - p;
             int errorMargin = 2;
-            bool t1 = Mathf.Abs(diff.x) > errorMargin;
-            bool t2 = Mathf.Abs(diff.y) > errorMargin;
+            bool farX = Mathf.Abs(diff.x) > errorMargin;
+            bool farY = Mathf.Abs(diff.y) > errorMargin;
 
-            if (t1 || t2 )
+            if (farX || farY )
             {
                 currentShadowRoot.gameObject.SetActive(false);
                 currentShadowRoot.transform.position = currentInitRoot.transform.position;
@@ -1246,7 +1244,7 @@ public class PuzzleCtrl : MonoBehaviour
             {
                 continue;
             }
-            bool b = false;
+            bool showHint = false;
             int n = boardInfos.FindIndex(item => item.point == boxHintRootWidgets[h].points[0]);
             if (n < 0)  
             {
@@ -1258,44 +1256,44 @@ public class PuzzleCtrl : MonoBehaviour
             // matter.
             if (boardInfos[n].index < 0)
             {
-                b = true;
+                showHint = true;
             }
             else if (boardInfos[n].index >= 0)
             {
-                List<int> p = new List<int>();
+                List<int> hintCells = new List<int>();
                 for (int i = 0; i < boxHintRootWidgets[h].points.Count; i++)
                 {
-                    p.Add(BlocksCoordinate.coordinate.coordinate.PuzzleToIndex(boxHintRootWidgets[h].points[i]));
+                    hintCells.Add(BlocksCoordinate.coordinate.coordinate.PuzzleToIndex(boxHintRootWidgets[h].points[i]));
                 }
-                List<int> pp = new List<int>();
+                List<int> pieceCells = new List<int>();
                 for (int i = 0; i < boardInfos.Count; i++)
                 {
                     if (boardInfos[n].index == boardInfos[i].index)
                     {
-                        pp.Add(BlocksCoordinate.coordinate.coordinate.PuzzleToIndex(boardInfos[i].point));
+                        pieceCells.Add(BlocksCoordinate.coordinate.coordinate.PuzzleToIndex(boardInfos[i].point));
                     }
                 }
-                if (p.Count == pp.Count)
+                if (hintCells.Count == pieceCells.Count)
                 {
-                    p.Sort((x, y) => x.CompareTo(y));
-                    pp.Sort((x, y) => x.CompareTo(y));
-                    for (int i = 0; i < p.Count; i++)
+                    hintCells.Sort((x, y) => x.CompareTo(y));
+                    pieceCells.Sort((x, y) => x.CompareTo(y));
+                    for (int i = 0; i < hintCells.Count; i++)
                     {
-                        if (p[i] != pp[i])
+                        if (hintCells[i] != pieceCells[i])
                         {
-                            b = true;
+                            showHint = true;
                             break;
                         }
                     }
                 }
                 else
                 {
-                    b = true;
+                    showHint = true;
                 }
 
             }
 
-            if (b)
+            if (showHint)
             {
                 boxHintRootWidgets[h].gameObject.SetActive(true);
                 boxHintRootWidgets[h].usedHint = true;
@@ -1403,7 +1401,7 @@ public class PuzzleCtrl : MonoBehaviour
         {
             Vector3 pos = this.transform.InverseTransformPoint(animationBlocks[i].transform.position);
             Point p = BlocksCoordinate.coordinate.coordinate.WorldToPuzzle(pos);
-            float time = ((float)p.x + (float)p.y) / 20f;
+            float time = ((float)p.x + p.y) / 20f;
             if (maxTime < time)
             {
                 maxTime = time;
@@ -1434,56 +1432,56 @@ public class PuzzleCtrl : MonoBehaviour
         Vector3 startPos = new Vector3();
         Vector3 endPos = new Vector3();
 
-        bool t = false;
+        bool found = false;
 
         for (int h = 0; h < boxHintRootWidgets.Count; h++)
         {
-            bool b = true;
+            bool isSolved = true;
             int n = boardInfos.FindIndex(item => item.point == boxHintRootWidgets[h].points[0]);
             if (n < 0) 
             { 
-                b = false;
+                isSolved = false;
             }
 
             if (boardInfos[n].index < 0)
             {
-                b = false;
+                isSolved = false;
             }
             else if (boardInfos[n].index >= 0)
             {
-                List<int> p = new List<int>();
+                List<int> hintCells = new List<int>();
                 for (int i = 0; i < boxHintRootWidgets[h].points.Count; i++)
                 {
-                    p.Add(BlocksCoordinate.coordinate.coordinate.PuzzleToIndex(boxHintRootWidgets[h].points[i]));
+                    hintCells.Add(BlocksCoordinate.coordinate.coordinate.PuzzleToIndex(boxHintRootWidgets[h].points[i]));
                 }
-                List<int> pp = new List<int>();
+                List<int> pieceCells = new List<int>();
                 for (int i = 0; i < boardInfos.Count; i++)
                 {
                     if (boardInfos[n].index == boardInfos[i].index)
                     {
-                        pp.Add(BlocksCoordinate.coordinate.coordinate.PuzzleToIndex(boardInfos[i].point));
+                        pieceCells.Add(BlocksCoordinate.coordinate.coordinate.PuzzleToIndex(boardInfos[i].point));
                     }
                 }
-                if (p.Count == pp.Count)
+                if (hintCells.Count == pieceCells.Count)
                 {
-                    p.Sort((x, y) => x.CompareTo(y));
-                    pp.Sort((x, y) => x.CompareTo(y));
-                    for (int i = 0; i < p.Count; i++)
+                    hintCells.Sort((x, y) => x.CompareTo(y));
+                    pieceCells.Sort((x, y) => x.CompareTo(y));
+                    for (int i = 0; i < hintCells.Count; i++)
                     {
-                        if (p[i] != pp[i])
+                        if (hintCells[i] != pieceCells[i])
                         {
-                            b = false;
+                            isSolved = false;
                         }
                     }
                 }
                 else
                 {
-                    b = false;
+                    isSolved = false;
                 }
 
             }
 
-            if (!b)
+            if (!isSolved)
             {
                 boxHintRootWidgets[h].gameObject.SetActive(true);
                 boxHintRootWidgets[h].usedHint = true;
@@ -1492,13 +1490,13 @@ public class PuzzleCtrl : MonoBehaviour
                 startPos.z = -50f;
                 endPos = boxHintRootWidgets[h].gameObject.transform.position;
                 endPos.z = -50f;
-                t = true;
+                found = true;
                 break;
             }
 
         }
 
-        if (t)
+        if (found)
         {
             finger.transform.position = startPos;
             finger.gameObject.SetActive(true);

@@ -92,8 +92,7 @@ public class QuestNoticeOverlayHandler : MonoBehaviour, IUIOverlay {
 		StopAnimation();
 	}
 	
-	void ShowAnimation (GameObject targetBg) {
-		var bg = targetBg;
+	void ShowAnimation (GameObject bg) {
 		// Killing by id first lets a new banner replace one still showing.
 		HOTween.Kill("QuestNoticeOverlay");
 		
