@@ -54,11 +54,11 @@ public class AttendPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         }
 
         string time = PlayerPrefs.GetString("REWARD_START", "NONE");
-        DateTime timeDate1 = DateTime.Now;
+        DateTime now = DateTime.Now;
         // Parsed with the current culture, the same one ToString used to write it; a culture
         // change between runs can make this throw.
-        DateTime timeDate2 = DateTime.Parse(time);
-        TimeSpan timeResult = timeDate1 - timeDate2;
+        DateTime startDate = DateTime.Parse(time);
+        TimeSpan timeResult = now - startDate;
 
         // Days 0..6 only. Once seven or more days have passed, no slot is TODAY and todayIndex
         // keeps its previous value (0 on a new instance).
@@ -193,8 +193,7 @@ public class AttendPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         coloredPapaer.SetActive(true);
 
         tk2dSprite sprite = daily[index].GetComponent<tk2dSprite>();
-        int spriteId = sprite.GetSpriteIdByName("bg_item-opened");
-        sprite.spriteId = spriteId;
+        sprite.spriteId = sprite.GetSpriteIdByName("bg_item-opened");
 
         GameObject coinObj = daily[index].transform.Find("coin").gameObject;
 
@@ -244,10 +243,10 @@ public class AttendPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         RewardCoin(todayIndex);
 
         GameObject item = daily[todayIndex].transform.Find("coin").gameObject;
-        GameObject text = item.transform.Find("icon").gameObject;
+        GameObject icon = item.transform.Find("icon").gameObject;
         // The coin's world position is turned into camera-local space for the overlay animation;
         // the reveal coroutine starts only after it finishes.
-        coinInfo.CoinAnimation(cam.transform.InverseTransformPoint(text.transform.position) * 1.2F, reward, () =>
+        coinInfo.CoinAnimation(cam.transform.InverseTransformPoint(icon.transform.position) * 1.2F, reward, () =>
         {
             StartCoroutine(CoDailyReward(todayIndex));
         });

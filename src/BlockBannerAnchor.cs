@@ -11,7 +11,7 @@ public static class BlockBannerAnchor
 
 	static bool isSet = false;
 
-	static Vector2 totalpoint = Vector2.zero;
+	static Vector2 screenSize = Vector2.zero;
 	static float bannerHeightToWorldPointY = 0.0f;
 	
 	public static float GetBannerPositionY ()
@@ -19,10 +19,10 @@ public static class BlockBannerAnchor
 		// Computed once and cached, so later changes in banner height or camera are not picked up.
 		if (isSet == false) {
 			int bannerHeightInPixel							=	AdManagerV3.GetBannerHeightInPixel();
-			totalpoint										=	GetScreenSize();
+			screenSize										=	GetScreenSize();
 			// Converts the banner's pixel height to a world Y, then adds half the screen height to
 			// turn it into a height above the bottom edge.
-			bannerHeightToWorldPointY						=	Camera.main.ScreenToWorldPoint (new Vector3(0, bannerHeightInPixel)).y + totalpoint.y / 2;
+			bannerHeightToWorldPointY						=	Camera.main.ScreenToWorldPoint (new Vector3(0, bannerHeightInPixel)).y + screenSize.y / 2;
 
 			bannerHeightToWorldPointY						+=	ANDROID_NAVIGATIONBAR_HEIGHT;
 
@@ -31,10 +31,10 @@ public static class BlockBannerAnchor
 
 		// With IsRich true, no banner space is left, only the fixed margin.
 		if (UncleBill.IsRich)
-		return -Mathf.Abs (totalpoint.y) / 2.0f + ANDROID_NAVIGATIONBAR_HEIGHT;
+		return -Mathf.Abs (screenSize.y) / 2.0f + ANDROID_NAVIGATIONBAR_HEIGHT;
 
-		// if you don't have banner ad, return -Mathf.Abs(totalpoint.y) / 2.0f;
-		return -Mathf.Abs(totalpoint.y) / 2.0f + bannerHeightToWorldPointY;
+		// if you don't have banner ad, return -Mathf.Abs(screenSize.y) / 2.0f;
+		return -Mathf.Abs(screenSize.y) / 2.0f + bannerHeightToWorldPointY;
 	}
 
 	/* get screen bounds(in camera viewport) of the main camera.

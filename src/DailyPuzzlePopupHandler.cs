@@ -56,9 +56,9 @@ public class DailyPuzzlePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
             // of 24 hours later. E.g. 23:50 and 00:10 the next day differ by 1 day.
             string nowDate = DateTime.Now.ToString("yyyy-MM-dd");
 
-            DateTime timeDate1 = DateTime.Parse(nowDate);
-            DateTime timeDate2 = DateTime.Parse(lastDate);
-            TimeSpan timeResult = timeDate1 - timeDate2;
+            DateTime nowDay = DateTime.Parse(nowDate);
+            DateTime lastDay = DateTime.Parse(lastDate);
+            TimeSpan timeResult = nowDay - lastDay;
 
             // A clock moved back gives negative days and never resets.
             if (timeResult.Days > 0)

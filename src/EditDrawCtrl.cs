@@ -47,21 +47,15 @@ public class EditDrawCtrl : MonoBehaviour
     {
         if (Input.GetKey(KeyCode.Mouse0))
         {
-            Vector3 position = Vector3.zero;
-            position = Input.mousePosition;
-            OnMouseLeftDrag(position);
+            OnMouseLeftDrag(Input.mousePosition);
         }
         else if (Input.GetKey(KeyCode.Mouse1))
         {
-            Vector3 position = Vector3.zero;
-            position = Input.mousePosition;
-            OnMouseRightDrag(position);
+            OnMouseRightDrag(Input.mousePosition);
         }
         else if (Input.GetKey(KeyCode.Mouse2))
         {
-            Vector3 position = Vector3.zero;
-            position = Input.mousePosition;
-            OnMouseWhillDrag(position);
+            OnMouseWhillDrag(Input.mousePosition);
         }
     }
 

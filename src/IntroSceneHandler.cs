@@ -203,7 +203,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene {
 					DataContainer<Root>.Data.currentPackage = DataContainer<Root>.Data.packages[triangleIndex];
 					// Each completed cycle of the daily track moves 100 levels further, e.g. cycle
 					// 1 and slot 49 gives level 149.
-					DataContainer<Root>.Data.currentLevel = DataContainer<Root>.Data.currentPackage.levels[today + (DataContainer<Root>.Data.dailypuzzledata.record.dailyCleard[0] * 100)];
+					DataContainer<Root>.Data.currentLevel = DataContainer<Root>.Data.currentPackage.levels[today + (DataContainer<Root>.Data.dailypuzzledata.record.dailyCleard[(int)GameType.TRIANGLE] * 100)];
 					Scene.ChangeTo("PlayScene", null);
 				}
 				else if ((GameType)Mode == GameType.SQUARE)
@@ -215,7 +215,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene {
 
 					var squareIndex = Array.FindIndex(DataContainer<Root>.Data.packages, item => item.name.Equals("Daily2"));
 					DataContainer<Root>.Data.currentPackage = DataContainer<Root>.Data.packages[squareIndex];
-					DataContainer<Root>.Data.currentLevel = DataContainer<Root>.Data.currentPackage.levels[today + (DataContainer<Root>.Data.dailypuzzledata.record.dailyCleard[1] * 100)];
+					DataContainer<Root>.Data.currentLevel = DataContainer<Root>.Data.currentPackage.levels[today + (DataContainer<Root>.Data.dailypuzzledata.record.dailyCleard[(int)GameType.SQUARE] * 100)];
 					Scene.ChangeTo("PlayScene", null);
 				}
 				else if ((GameType)Mode == GameType.HEXA)
@@ -227,7 +227,7 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene {
 
 					var hexaIndex = Array.FindIndex(DataContainer<Root>.Data.packages, item => item.name.Equals("Daily3"));
 					DataContainer<Root>.Data.currentPackage = DataContainer<Root>.Data.packages[hexaIndex];
-					DataContainer<Root>.Data.currentLevel = DataContainer<Root>.Data.currentPackage.levels[today + (DataContainer<Root>.Data.dailypuzzledata.record.dailyCleard[2] * 100)];
+					DataContainer<Root>.Data.currentLevel = DataContainer<Root>.Data.currentPackage.levels[today + (DataContainer<Root>.Data.dailypuzzledata.record.dailyCleard[(int)GameType.HEXA] * 100)];
 					Scene.ChangeTo("PlayScene", null);
 				}
 			});

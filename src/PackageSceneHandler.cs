@@ -282,8 +282,7 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IScrollLevel, IHan
 			loadWidgetList.Add( widget );
         }
 		
-		GameObject widgetArea = pageContents0.gameObject;
-		Bounds widgetBounds = new Bounds( widgetArea.transform.position, Vector3.zero );
+		Bounds widgetBounds = new Bounds( pageContents0.transform.position, Vector3.zero );
 		
 		for ( int i = 0; i < loadWidgetList.Count; i++ )
 		{
@@ -342,8 +341,7 @@ public class PackageSceneHandler : MonoBehaviour, IGameScene, IScrollLevel, IHan
 			loadWidgetList.Add( widget );
         }
 
-		GameObject widgetArea = pageContents1.gameObject;
-		Bounds widgetBounds = new Bounds( widgetArea.transform.position, Vector3.zero );
+		Bounds widgetBounds = new Bounds( pageContents1.transform.position, Vector3.zero );
 		
 		for ( int i = 0; i < loadWidgetList.Count; i++ )
 		{

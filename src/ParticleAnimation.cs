@@ -82,7 +82,7 @@ public class ParticleAnimation : MonoBehaviour {
 
     private void CreateParticle()
     {
-         GameObject particle = Instantiate(prefabParticle) as GameObject;
+         GameObject particle = Instantiate(prefabParticle);
          particleList.Add(particle);
          particle.transform.parent = transform;
          particle.transform.localPosition = new Vector3(0, startY, 3);
@@ -102,7 +102,7 @@ public class ParticleAnimation : MonoBehaviour {
 
         //distance에 따른 속도, scale변환
         float distance = 0f;
-        float moveSpeed = 0f;
+        float moveDuration = 0f;
         if (isRisingAnimation)
         {
             // One random depth drives size, alpha and duration together: rising 0.5 gives scale
@@ -111,19 +111,19 @@ public class ParticleAnimation : MonoBehaviour {
             particle.transform.localScale = Vector3.one * (distance + 0.3f);
             particle.GetComponent<tk2dSprite>().color = new Color(1, 1, 1, distance);
             // Nearer (larger) particles get a shorter duration, so they move faster.
-            moveSpeed = 30f - distance * 30f;
+            moveDuration = 30f - distance * 30f;
         }
         else
         {
             distance = Random.Range(0.1f, 0.3f);            
             particle.transform.localScale = Vector3.one * (distance + 0.7f);
             particle.GetComponent<tk2dSprite>().color = new Color(1, 1, 1, distance + 0.4f);
-            moveSpeed = 40f - distance * 40f;
+            moveDuration = 40f - distance * 40f;
         }
         
         // Looping move restarts from the start position; each loop swaps the sprite frame via
         // OnStepComplete.
-        HOTween.To(particle.transform, moveSpeed, new TweenParms()
+        HOTween.To(particle.transform, moveDuration, new TweenParms()
             .Prop("localPosition", new Vector3(particle.transform.localPosition.x, nextPosY, particle.transform.localPosition.z), false)
             .Ease(EaseType.Linear)
             .Loops(-1)
@@ -162,18 +162,18 @@ public class ParticleAnimation : MonoBehaviour {
         // Angle is scaled by 1/distance, e.g. 90 with distance 0.5 gives 180 degrees; distance is
         // never 0 here.
         rotateAngle = rotateAngle * 1 / distance;
-        float rotateSpeed = 0f;
+        float rotateDuration = 0f;
 
         if (isRisingAnimation)
         {
-            rotateSpeed = 30f - distance * 30f;
+            rotateDuration = 30f - distance * 30f;
         }
         else
         {
-            rotateSpeed = 15f - distance * 15f;
+            rotateDuration = 15f - distance * 15f;
         }
         // Rotation yoyos back and forth instead of spinning one way.
-        HOTween.To(particle.transform, rotateSpeed, new TweenParms()
+        HOTween.To(particle.transform, rotateDuration, new TweenParms()
             .Prop("eulerAngles", new Vector3(0,0, particle.transform.eulerAngles.z + rotateAngle), false)
             .Ease(EaseType.Linear)
             .Loops(-1, LoopType.Yoyo)

@@ -204,7 +204,7 @@ public class QuestCompletePopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 					.Ease(EaseType.EaseInBack));
 	
 		// A new particle object is instantiated on every opening and is not destroyed here.
-		GameObject particleObject = GameObject.Instantiate(particle) as GameObject;
+		GameObject particleObject = GameObject.Instantiate(particle);
 		particleObject.transform.parent = particleRoot.gameObject.transform;
 		particleObject.transform.localPosition = Vector3.zero;
 		particleObject.GetComponent<ParticleEmitter>().emit = true;

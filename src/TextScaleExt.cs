@@ -10,7 +10,7 @@ public static class TextScaleExt
     {
         if (textMesh.text.Length > count)
         {
-            textMesh.transform.localScale = Vector3.one * ((float)(count) / (float)textMesh.text.Length);
+            textMesh.transform.localScale = Vector3.one * ((float)count / textMesh.text.Length);
         }
         else
         {

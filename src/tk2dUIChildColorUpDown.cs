@@ -108,18 +108,18 @@ public class tk2dUIChildColorUpDown : MonoBehaviour
 			HOTween.To(sprite.tk2dSprite, 0.2f, "color", (isDown)?downColor:sprite.upColor);
 		}
 
-		foreach(Tk2dColorTextMesh sprite in tk2dTextMeshs)
+		foreach(Tk2dColorTextMesh text in tk2dTextMeshs)
 		{
-			HOTween.Kill(sprite.tk2dTextMesh);
-			HOTween.To(sprite.tk2dTextMesh, 0.2f, "color", (isDown)?downColor:sprite.upColor);
+			HOTween.Kill(text.tk2dTextMesh);
+			HOTween.To(text.tk2dTextMesh, 0.2f, "color", (isDown)?downColor:text.upColor);
 		}
 
-		foreach(ColorTextMesh sprite in textMeshs)
+		foreach(ColorTextMesh text in textMeshs)
 		{
 			// A plain TextMesh is coloured through its renderer's material. Reading .material
 			// gives this renderer its own material instance.
-			HOTween.Kill(sprite.textMesh.GetComponent<Renderer>().material);
-			HOTween.To(sprite.textMesh.GetComponent<Renderer>().material, 0.2f, "color", (isDown)?downColor:sprite.upColor);
+			HOTween.Kill(text.textMesh.GetComponent<Renderer>().material);
+			HOTween.To(text.textMesh.GetComponent<Renderer>().material, 0.2f, "color", (isDown)?downColor:text.upColor);
 		}
 	}
 }
